@@ -1,0 +1,169 @@
+using CarouselView.FormsPlugin.Abstractions;
+using Microsoft.AppCenter;
+using Microsoft.AppCenter.Analytics;
+using Microsoft.AppCenter.Crashes;
+using Plugin.Connectivity;
+using Plugin.Connectivity.Abstractions;
+using DalneDor.Common;
+using DalneDor.DependencyInjection;
+using DalneDor.Models;
+using DalneDor.Services;
+using DalneDor.Services.Response;
+using DalneDor.SQLLiteTable;
+using DalneDor.Views;
+using System;
+using System.Linq;
+using Xamarin.Forms;
+using Settings = DalneDor.Helpers.Settings;
+
+namespace DalneDor
+{
+    public partial class App : Application
+    {
+        public static bool IsLocationSet { get; set; }
+        public static bool SelectState { get; set; }
+        public static bool LocalEvents { get; set; }
+        public static bool NationalEvents { get; set; }
+        public static string StateName { get; set; }
+        public static int SelectedIconValue { get; set; }
+        public static int OpenTikcetCount { get; set; }
+        public static string EventId { get; set; }
+        public static string NoOfTicket { get; set; }
+        public static int PriceAlertId { get; set; }
+        public static NotificationPopupModel NotificationPopupModel { get; set; }
+        public static AutoSuggestion AutoSuggestion { get; set; }
+        public static bool IsLocalNotification { get; set; }
+        public static bool IsMapPageVisited { get; set; }
+        public static bool IsChatFromFreeTicket { get; set; }
+        public static int TypeOfNotification { get; set; }
+        public static int NotificationBunchId { get; set; }
+        public static string Thanks25PromoCode { get; set; }
+        public App()
+        {
+            InitializeComponent();
+        }
+
+        private async void CheckInternetConnection(object sender, ConnectivityChangedEventArgs e)
+        {
+            if (!e.IsConnected)
+                if (!CrossConnectivity.Current.IsConnected)
+                {
+                    await Current.MainPage.DisplayAlert("Alert!", "Check your internet connection", "Ok");
+                }
+        }
+
+        private async void LoginTokenValidate()
+        {
+            if (!string.IsNullOrEmpty(Settings.AccessToken))
+            {
+                try
+                {
+                    // Check Token expired or Not
+                    var TokenDate = Convert.ToDateTime(Settings.TokenExpiryDate);
+                    //Check Token time is expired or not
+                    if (TokenDate <= DateTime.Now)
+                    {
+                        AccountManager accountManager = new AccountManager();
+                        Tokens tokens = new Tokens();
+                        SQLLiteTable.DeviceDetails Iscript = tokens.GetDeviceTokens();
+                        DependencyService.Get<IDevice>().GetIdentifier();
+                        LoginInfo loginInfo = new LoginInfo
+                        {
+                            UserName = Settings.UserName,
+                            Password = Settings.Password,
+                            DeviceID = Settings.DeviceId,
+                            DeviceToken = Iscript.DeviceToken,
+                            Platform = Iscript.Platform
+                        };
+                        if (Settings.LoginProvider)
+                        {
+                            loginInfo.ExternalLoginByPassKey = TicketAppResource.ExternalLoginByPassKey;
+                        }
+                        await accountManager.LoginAsync(loginInfo);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    LogManager.Savelog(ex.StackTrace, ex.Message);
+                }
+            }
+        }
+        protected override void OnStart()
+        {
+
+            AppCenter.Start("ios={ios-app-secret};" +
+                  " android={android-app-secret}" ,
+            typeof(Analytics), typeof(Crashes));
+            OnAppStart();
+        }
+
+        protected override void OnSleep()
+        {
+
+        }
+
+        protected override void OnResume()
+        {
+            IsLocalNotification = false;
+            // Cancel local notification from Notification tray
+            DependencyService.Get<ILocalNotifications>().Cancel(1);
+        }
+        private void OnAppStart()
+        {
+            if (!string.IsNullOrEmpty(EventId) && EventId != null && TypeOfNotification == 2)
+            {
+                MapUrlPage mapUrlPage = new MapUrlPage();
+                NavigationPage.SetHasNavigationBar(mapUrlPage, false);
+                var navigationPage = new NavigationPage(mapUrlPage);
+                MainPage = navigationPage;
+            }
+            else if (AutoSuggestion != null && TypeOfNotification == 5)
+            {
+                EventListingNavigation.GoToEventListingPage(AutoSuggestion);
+            }
+            else if (IsChatFromFreeTicket && TypeOfNotification == 6)
+            {
+                ZendDeskChat zendDeskChat = new ZendDeskChat();
+                NavigationPage.SetHasNavigationBar(zendDeskChat, false);
+                var navigationPage = new NavigationPage(zendDeskChat);
+                MainPage = navigationPage;
+            }
+            else
+            {
+                new CreateSQLiteTable();
+                LoginTokenValidate();
+
+                MainRootPage mainRootPage = new MainRootPage();
+                NavigationPage.SetHasNavigationBar(mainRootPage, false);
+                var navigationPage = new NavigationPage(mainRootPage);
+                this.MainPage = navigationPage;
+                MessagingCenter.Subscribe<Object, string>(this, "Push", (sender, favID) =>
+                {
+                    Current.MainPage.DisplayAlert("Alert!", "Message", "Ok");
+
+                });
+            }
+
+
+        }
+
+        protected override async void OnAppLinkRequestReceived(Uri uri)
+        {
+            string url = TicketAppResource.NotificationConvertedResponseURL;
+            if (uri.ToString().ToLowerInvariant().StartsWith(url, StringComparison.Ordinal))
+            {
+                string[] strarray = uri.ToString().Replace(url, string.Empty).Trim().Split('?');
+                string cPage = strarray[0];
+                string id = strarray[1].Replace("id=", string.Empty);
+
+                Type pageType = typeof(App).Assembly.GetType(cPage);
+                if (pageType != null && !pageType.IsAbstract && typeof(Page).IsAssignableFrom(pageType))
+                {
+                    Activator.CreateInstance(pageType);
+                }
+
+                base.OnAppLinkRequestReceived(uri);
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using DalneDor.Models;
+
+namespace DalneDor.Helpers
+{
+    public class Helper
+    {
+        public static States SelectedState { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace DalneDor
+{
+    public interface IPhoneCall
+    {
+        void MakeACall(string PhoneNumber);
+        void SetLocation();
+    }
+}

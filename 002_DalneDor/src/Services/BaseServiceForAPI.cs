@@ -1,0 +1,29 @@
+using System.Net.Http;
+
+namespace DalneDor.Services
+{
+    public class BaseServiceForAPI
+    {
+
+
+        /// <summary>
+        /// Builds a new client on each call, sending JSON headers, a bearer token from the app
+        /// resources and a listing-context header; the caller owns the client and should dispose
+        /// it.
+        /// </summary>
+        public HttpClient GetClientService()
+        {
+            var client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+            // Clearing the default Accept header first means the server sees only the headers
+            // added below.
+            client.DefaultRequestHeaders.Accept.Clear();
+            client.DefaultRequestHeaders.Add("ContentType", "application/json");
+            client.DefaultRequestHeaders.Add("Authorization", "Bearer " + TicketAppResource.Authorization);
+            client.DefaultRequestHeaders.Add("x-listing-context", "website-config-id=YOUR_WEBSITE_CONFIG_ID");
+
+            return client;
+
+
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using System;
+
+namespace DalneDor.Services.Response
+{
+    public class AutoSuggestion
+    {
+
+        public string Name { get; set; }
+        public int SearchBY { get; set; }
+        public int Id { get; set; }
+
+        /// <summary>
+        /// Equality and the hash both use Name alone, so suggestions with the same name but a
+        /// different Id or SearchBY count as duplicates in sets.
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            AutoSuggestion user = obj as AutoSuggestion;
+            if (user == null)
+            {
+                return false;
+            }
+
+            // Throws when this suggestion's Name is null.
+            return Name.Equals(user.Name);
+        }
+
+        public override int GetHashCode()
+        {
+            return Name.GetHashCode();
+        }
+    }
+
+
+
+
+
+
+}

@@ -1,0 +1,50 @@
+using System;
+using System.Text;
+
+namespace DalneDor.Services
+{
+    public class UrlParameter
+    {
+        public string Q { get; set; }
+        public string Sort { get; set; }
+        public bool ExpandSearch { get; set; }
+        public int Page { get; set; }
+        public int PerPage { get; set; }
+        public string Filter { get; set; }
+        public string PerformerFilter { get; set; }
+        public string EventSeriesFilter { get; set; }
+        public string CategoryFilter { get; set; }
+        public string GeoFilter { get; set; }
+        public string SalesRankOptions { get; set; }
+    }
+
+    public class BuildParameter
+    {
+        /// <summary>
+        /// Appends every parameter, even when it is empty; SalesRankOptions is never added.
+        /// </summary>
+        public static string UrlParameter(UrlParameter parameter)
+        {
+            StringBuilder url = new StringBuilder();
+
+            //String builder append method use for append url coponent
+            url.Append(string.Format("https://www.tn-apis.com/catalog/v1/events/search"));
+            url.Append(string.Format("?q={0}", parameter.Q));
+            url.Append(string.Format("&sort={0}", parameter.Sort));
+            // A bool formats as "True" or "False", with a capital letter.
+            url.Append(string.Format("&expandSearch={0}", parameter.ExpandSearch));
+            url.Append(string.Format("&page={0}", parameter.Page));
+            url.Append(string.Format("&perPage={0}", parameter.PerPage));
+            url.Append(string.Format("&filter={0}", parameter.Filter));
+            url.Append(string.Format("&performerFilter={0}", parameter.PerformerFilter)); // performer id
+            url.Append(string.Format("&eventSeriesFilter={0}", parameter.EventSeriesFilter));
+            url.Append(string.Format("&categoryFilter={0}", parameter.CategoryFilter));
+            url.Append(string.Format("&geoFilter={0}", parameter.GeoFilter));
+
+            // The whole URL is decoded and no values are encoded, so a '&' or '#' in a value
+            // changes how the query is read.
+            return System.Web.HttpUtility.UrlDecode(url.ToString());
+        
+        }
+    }
+}

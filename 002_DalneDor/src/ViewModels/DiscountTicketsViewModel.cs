@@ -1,0 +1,45 @@
+using MvvmHelpers;
+using DalneDor.Models;
+using DalneDor.Services;
+using DalneDor.Views;
+using System;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+
+namespace DalneDor.ViewModels
+{
+    public class DiscountTicketsViewModel : MvvmHelpers.BaseViewModel
+    {
+        private ObservableRangeCollection<DiscountTicketsModel> discountTicketsModels;
+        public ObservableRangeCollection<DiscountTicketsModel> DiscountTicketsModels { get { return discountTicketsModels; } set { if (Equals(discountTicketsModels, value)) return; discountTicketsModels = value; OnPropertyChanged("DiscountTicketsModels"); } }
+        public DiscountTicketsViewModel()
+        {
+            IsBusy = true;
+            Task.Run(async () =>
+            {
+                DiscountTicketService discountTicketService = new DiscountTicketService();
+                var discountTypeList = await discountTicketService.GetDiscountTypes();
+                DiscountTicketsModels = new ObservableRangeCollection<DiscountTicketsModel>(discountTypeList);
+                IsBusy = false;
+            });
+        }
+        public DiscountTicketsModel SelectedTicket
+        {
+            set
+            {
+                if (value != null)
+                {
+                    Application.Current.MainPage.Navigation.PushAsync(new MapUrlPage(new Events
+                    {
+                        VenueName = value.VenueName,
+                        ID = value.EventId,
+                        Time = value.EventTime,
+                        WeekDay = value.EventDate,
+                        Name = value.EventName
+
+                    }, 2));
+                }
+            }
+        }
+    }
+}
