@@ -17,12 +17,12 @@ namespace FirebaseCloudMessaging.Services
         /// <summary>
         /// Firebase Cloud Messaging Api Address
         /// </summary>
-        static string apiUrl = "https://fcm.googleapis.com/fcm/send";
+        public static string apiUrl = Environment.GetEnvironmentVariable("FCM_API_URL") ?? "https://fcm.googleapis.com/fcm/send";
 
         /// <summary>
         /// Firebase Cloud Messaging Instance Id Api Address
         /// </summary>
-        static string iidApiUrl = "https://iid.googleapis.com/iid/v1";
+        public static string iidApiUrl = Environment.GetEnvironmentVariable("FCM_IID_API_URL") ?? "https://iid.googleapis.com/iid/v1";
 
         /// <summary>
         /// API Key for authorization.
