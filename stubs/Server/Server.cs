@@ -33,6 +33,10 @@ public static partial class Server
         app.Use((ctx, next) => { ctx.Request.Path = new PathString(Regex.Replace(ctx.Request.Path.Value ?? "", "/{2,}", "/")); return next(); });
         app.UseRouting();
         app.MapFcm();
+        app.MapAccountApi();
+        app.MapRewardsApi();
+        app.MapDeviceApi();
+        app.MapSupportApi();
         app.MapCatalog();
         app.Start();
         return new Running(app);
@@ -43,6 +47,14 @@ public static partial class Server
         public WebApplication App { get; }
         internal Running(WebApplication app) => App = app;
         public void Dispose() { App.StopAsync().GetAwaiter().GetResult(); ((IDisposable)App).Dispose(); }
+    }
+
+    /// <summary>The app's ResponseMessage shape {ErrorCode, ErrorMessage, IsValid}, plus extra fields.</summary>
+    static IResult Reply(bool ok, string message, int status = 200, params (string Name, object Value)[] extra)
+    {
+        var body = new Dictionary<string, object> { ["ErrorCode"] = ok ? 200 : status == 200 ? 400 : status, ["ErrorMessage"] = message, ["IsValid"] = ok };
+        foreach (var (name, value) in extra) body[name] = value;
+        return Results.Json(body, statusCode: status);
     }
 
     static JsonElement Prop(this JsonElement e, string name) =>
