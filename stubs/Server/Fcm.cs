@@ -12,8 +12,8 @@ public static partial class Server
     /// <summary>Server key accepted in "Authorization: key =KEY" (env FCM_SERVER_KEY).</summary>
     public static string FcmServerKey = Environment.GetEnvironmentVariable("FCM_SERVER_KEY") ?? "stand-in-server-key";
 
-    /// <summary>Device token -> subscribed topics.</summary>
-    public static readonly Dictionary<string, SortedSet<string>> FcmTopics = new();
+    /// <summary>Device token -> subscribed topics with the date each was added.</summary>
+    public static readonly Dictionary<string, SortedDictionary<string, DateTime>> FcmTopics = new();
 
     /// <summary>Device token -> messages delivered to it, oldest first.</summary>
     public static readonly Dictionary<string, List<FcmDelivery>> FcmInbox = new();
@@ -27,13 +27,13 @@ public static partial class Server
 
         app.MapPost("/iid/v1/{token}/rel/topics/{topic}", (string token, string topic) =>
         {
-            lock (Gate) Subscriptions(token).Add(topic);
+            lock (Gate) Subscriptions(token).TryAdd(topic, DateTime.UtcNow);
             return Results.Json(new { });
         });
 
         app.MapDelete("/iid/v1/{token}/rel/topics/{topic}", (string token, string topic) =>
         {
-            lock (Gate) Subscriptions(token).Remove(topic);
+            lock (Gate) if (FcmTopics.TryGetValue(token, out var topics)) topics.Remove(topic);
             return Results.Json(new { });
         });
 
@@ -42,8 +42,8 @@ public static partial class Server
             var info = new JsonObject { ["application"] = "com.ZallaNix.eventPrice", ["authorizedEntity"] = "stand-in-sender", ["platform"] = "ANDROID" };
             if (details == true)
                 lock (Gate)
-                    info["rel"] = new JsonObject { ["topics"] = new JsonObject(Subscriptions(token).Select(t =>
-                        KeyValuePair.Create(t, (JsonNode)new JsonObject { ["addDate"] = DateTime.UtcNow.ToString("yyyy-MM-dd") }))) };
+                    info["rel"] = new JsonObject { ["topics"] = new JsonObject((FcmTopics.GetValueOrDefault(token) ?? new()).Select(t =>
+                        KeyValuePair.Create(t.Key, (JsonNode)new JsonObject { ["addDate"] = t.Value.ToString("yyyy-MM-dd") }))) };
             return Results.Json(info);
         });
 
@@ -58,12 +58,12 @@ public static partial class Server
             {
                 if (condition != null)
                 {
-                    Func<ISet<string>, bool> test;
+                    Func<ICollection<string>, bool> test;
                     try { test = FcmCondition.Parse(condition); }
                     catch (FormatException e) { return Results.Json(new { error = "InvalidParameters: " + e.Message }, statusCode: 400); }
                     var id = ++fcmCounter;
                     foreach (var (token, topics) in FcmTopics)
-                        if (test(topics)) Deliver(token, $"0:{id}", condition, notification);
+                        if (test(topics.Keys)) Deliver(token, $"0:{id}", condition, notification);
                     return Results.Json(new { message_id = id });
                 }
                 var tokens = msg.Prop("registration_ids") is { ValueKind: JsonValueKind.Array } ids
@@ -86,8 +86,8 @@ public static partial class Server
         });
     }
 
-    static SortedSet<string> Subscriptions(string token) =>
-        FcmTopics.TryGetValue(token, out var s) ? s : FcmTopics[token] = new SortedSet<string>();
+    static SortedDictionary<string, DateTime> Subscriptions(string token) =>
+        FcmTopics.TryGetValue(token, out var s) ? s : FcmTopics[token] = new();
 
     static void Deliver(string token, string id, string target, JsonNode notification)
     {
@@ -99,7 +99,7 @@ public static partial class Server
 /// <summary>Topic condition such as "'a' in topics || ('b' in topics &amp;&amp; 'c' in topics)".</summary>
 static class FcmCondition
 {
-    public static Func<ISet<string>, bool> Parse(string text)
+    public static Func<ICollection<string>, bool> Parse(string text)
     {
         int pos = 0;
         var result = Or(text, ref pos);
@@ -108,21 +108,21 @@ static class FcmCondition
         return result;
     }
 
-    static Func<ISet<string>, bool> Or(string s, ref int p)
+    static Func<ICollection<string>, bool> Or(string s, ref int p)
     {
         var left = And(s, ref p);
         while (Eat(s, ref p, "||")) { var l = left; var r = And(s, ref p); left = t => l(t) || r(t); }
         return left;
     }
 
-    static Func<ISet<string>, bool> And(string s, ref int p)
+    static Func<ICollection<string>, bool> And(string s, ref int p)
     {
         var left = Term(s, ref p);
         while (Eat(s, ref p, "&&")) { var l = left; var r = Term(s, ref p); left = t => l(t) && r(t); }
         return left;
     }
 
-    static Func<ISet<string>, bool> Term(string s, ref int p)
+    static Func<ICollection<string>, bool> Term(string s, ref int p)
     {
         if (Eat(s, ref p, "("))
         {
