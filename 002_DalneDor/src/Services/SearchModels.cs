@@ -65,7 +65,7 @@ namespace DalneDor.Services
     {
         public string alphaCode { get; set; }
         public Text3 text { get; set; }
-        public List<Link3> _links { get; set; }
+        public List<Link> _links { get; set; }
     }
 
     public class Text4
@@ -78,7 +78,7 @@ namespace DalneDor.Services
     {
         public int id { get; set; }
         public Text4 text { get; set; }
-        public List<Link4> _links { get; set; }
+        public List<Link> _links { get; set; }
     }
 
     public class Text5
@@ -90,7 +90,7 @@ namespace DalneDor.Services
     {
         public int id { get; set; }
         public Text5 text { get; set; }
-        public List<Link5> _links { get; set; }
+        public List<Link> _links { get; set; }
     }
 
     public class Text6
@@ -102,7 +102,7 @@ namespace DalneDor.Services
     {
         public int id { get; set; }
         public Text6 text { get; set; }
-        public List<Link6> _links { get; set; }
+        public List<Link> _links { get; set; }
     }
 
     public class Performer
@@ -136,7 +136,7 @@ namespace DalneDor.Services
         public int depth { get; set; }
         public Text7 text { get; set; }
         public List<Ancestor> ancestors { get; set; }
-        public List<Link7> _links { get; set; }
+        public List<Link> _links { get; set; }
     }
 
     public class Text9
@@ -159,7 +159,7 @@ namespace DalneDor.Services
         public Text2 text { get; set; }
         public GeoLocation geoLocation { get; set; }
         public double distance { get; set; }
-        public List<Link2> _links { get; set; }
+        public List<Link> _links { get; set; }
         public Metadata _metadata { get; set; }
         public Country country { get; set; }
         public StateProvince stateProvince { get; set; }

@@ -41,7 +41,7 @@ namespace DalneDor.ViewModels
             // awaiting, so the constructor returns before navigation finishes.
             if (!string.IsNullOrEmpty(Settings.AccessToken))
             {
-                var userDetails = new UserDetails
+                var userDetails = new UserInfo
                 {
                     Email = Settings.UserName
                 };

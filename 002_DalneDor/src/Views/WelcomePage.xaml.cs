@@ -6,7 +6,7 @@ namespace DalneDor.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class WelcomePage : ContentPage
     {
-        public WelcomePage(UserDetails userDetails)
+        public WelcomePage(Services.UserInfo userDetails)
         {
             // Builds the XAML tree and sets a new WelcomeViewModel as BindingContext.
             InitializeComponent();

@@ -40,7 +40,7 @@ namespace DalneDor.Services.Response
     public class Venues
     {
         public int totalResultCount { get; set; }
-        public List<Result3> results { get; set; }
+        public List<Result2> results { get; set; }
     }
 
 
