@@ -16,6 +16,8 @@ using System.Linq;
 using Xamarin.Forms;
 using Settings = DalneDor.Helpers.Settings;
 
+[assembly: Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
+
 namespace DalneDor
 {
     public partial class App : Application
@@ -38,6 +40,29 @@ namespace DalneDor
         public static int TypeOfNotification { get; set; }
         public static int NotificationBunchId { get; set; }
         public static string Thanks25PromoCode { get; set; }
+
+        /// <summary>
+        /// App-wide state of the event list.
+        /// </summary>
+        public static class AppEvent
+        {
+            /// <summary>
+            /// True while the shown event list comes from the advance filter (set by HomePageViewModel.SetParameterInfo).
+            /// </summary>
+            public static bool HasAdvanceFilter { get; set; }
+        }
+
+        public static class CrashAnalytics
+        {
+            /// <summary>
+            /// Reports a caught exception through the error log.
+            /// </summary>
+            public static void TrackCrashes(Exception ex)
+            {
+                LogManager.Savelog(ex.StackTrace, ex.Message);
+            }
+        }
+
         public App()
         {
             InitializeComponent();

@@ -60,7 +60,7 @@ namespace DalneDor.Common
                         if (response.Content != null)
                         {
                             var jsonString = await response.Content.ReadAsStringAsync();
-                            var categories = JsonConvert.DeserializeObject<RootObject>(jsonString);
+                            var categories = JsonConvert.DeserializeObject<Services.Response.RootObject>(jsonString);
                             // Both lists are built only when the performers block is present;
                             // otherwise the empty collection is returned.
                             if (categories.performers != null)

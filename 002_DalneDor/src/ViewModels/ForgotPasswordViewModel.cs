@@ -1,7 +1,6 @@
 using System;
 using System.Net.Http;
 using System.Text.RegularExpressions;
-using DalneDor.Helpers.Interface;
 using DalneDor.Models;
 using DalneDor.Services;
 using Xamarin.Forms;

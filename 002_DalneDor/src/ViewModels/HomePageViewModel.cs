@@ -62,6 +62,7 @@ namespace DalneDor.ViewModels
         private Services.RootObject result;
         private bool isClicked;
         private bool isNoRecordFound;
+        private UrlParameter lastQuery;
         #endregion
 
        
@@ -859,6 +860,10 @@ namespace DalneDor.ViewModels
                 if (App.LocalEvents)
                 {
                     this.IsLoading = true;
+                    // A copy, since the national pass below rewrites the filter; only the advance
+                    // filter adds a date clause.
+                    lastQuery = JsonConvert.DeserializeObject<UrlParameter>(JsonConvert.SerializeObject(urlParameter));
+                    App.AppEvent.HasAdvanceFilter = urlParameter.Filter?.Contains("date/datetime ge") == true;
                     nearMeEvents = urlParameter.GeoFilter;
                     await GetEvents(urlParameter);
                     if (App.NationalEvents)
@@ -1194,6 +1199,66 @@ namespace DalneDor.ViewModels
               DependencyService.Get<IPhoneCall>().MakeACall("5550100123");
             });
             }
+        }
+
+        /// <summary>
+        /// Set when the home page was left through a menu; its next appearance then loads the
+        /// list again instead of keeping the shown events.
+        /// </summary>
+        public bool IsMenuTappedFromHome { get; set; }
+
+        public string FilledFilterImage => "drop_up_filled";
+
+        public string DefaultFilterImage => Utility.DropUpArrow;
+
+        /// <summary>
+        /// Lists all events ("*"), date-sorted from page 1, without a state.
+        /// </summary>
+        public async void LoadData(ListAll data)
+        {
+            App.LocalEvents = true;
+            App.NationalEvents = false;
+            paramterInfo = new UrlParameter { Q = "*", Page = 1, PerPage = Convert.ToInt16(TicketAppResource.PerPageEvents), Sort = "date/datetime" };
+            await SetParameterInfo(paramterInfo);
+        }
+
+        /// <summary>
+        /// Fills EventsList again after the page cleared it. With fromShownEvents the events come
+        /// back from the groups on screen; otherwise, or when none are shown and reloadIfNone is
+        /// set, the last query runs again (not while one is still running).
+        /// </summary>
+        public async void LoadEventList(bool fromShownEvents, bool reloadIfNone = false)
+        {
+            if (fromShownEvents && GroupEventsList?.Count > 0)
+            {
+                EventsList = new ObservableRangeCollection<Events>(GroupEventsList.SelectMany(x => x.Events));
+                return;
+            }
+
+            if ((fromShownEvents && !reloadIfNone) || lastQuery == null || IsLoading)
+            {
+                return;
+            }
+
+            await SetParameterInfo(lastQuery);
+        }
+
+        /// <summary>
+        /// Sends the recently viewed (watched) searches to the server when new ones were added.
+        /// </summary>
+        public void UpdateWatchList()
+        {
+            AccountManager.SaveRecentlyViewEvents();
+        }
+
+        /// <summary>
+        /// Suggestions from the events already loaded: each event name that contains the text.
+        /// </summary>
+        public IEnumerable<AutoSuggestion> GetAutoSuggestEvent(string text)
+        {
+            return EventsList.Where(x => x.Name != null && x.Name.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0)
+                .Select(x => new AutoSuggestion { Name = x.Name, SearchBY = (int)SearchBy.EventName })
+                .Distinct();
         }
         #endregion
     }

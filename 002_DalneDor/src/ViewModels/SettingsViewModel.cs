@@ -14,7 +14,6 @@ using DalneDor.SQLLiteTable;
 using DalneDor.Common;
 using Xamarin.Essentials;
 using DalneDor.Services.Response;
-using DalneDor.Controls;
 
 namespace DalneDor.ViewModels
 {

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using DalneDor.Interfaces;
 using DalneDor.Models;
 using DalneDor.Popup;
 using DalneDor.Views;
@@ -15,7 +14,6 @@ using Xamarin.Essentials;
 
 namespace DalneDor.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HomePage : ContentPage
     {
         private HomePageViewModel vm;
@@ -73,7 +71,7 @@ namespace DalneDor.Views
             var resources = new ResourceDictionary();
             resources.Add("LabelFilterHeader", labelFilterHeader);
             resources.Add("LableDeSelected", labelDeSelected);
-            resources.Add("focus", new TappedMenuConveter());
+            resources.Add("focus", new LabelFocus());
             resources.Add("boolConvt", new BoolConveter());
             Resources = resources;
 
@@ -127,7 +125,7 @@ namespace DalneDor.Views
             };
             suggestedList.SetBinding(ListView.SelectedItemProperty, "SelectedName");
             suggestedList.SetBinding(ListView.ItemsSourceProperty, "AutoSuggestEvent");
-            suggestedList.ItemTemplate = new DataTemplate(LoadSuggestionTemplate);
+            suggestedList.ItemTemplate = CreateSuggestionTemplate();
             suggestionPanel.Children.Add(suggestedList);
             suggestionHost.Children.Add(suggestionPanel);
             mainGrid.Children.Add(suggestionHost);
@@ -358,8 +356,8 @@ namespace DalneDor.Views
             EventList.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsNoRecordFound", converter: boolConverter));
             EventList.SetBinding(ListView.SelectedItemProperty, "SelectedEvents");
             EventList.SetBinding(ListView.ItemsSourceProperty, "GroupEventsList");
-            EventList.GroupHeaderTemplate = new DataTemplate(LoadGroupHeaderTemplate);
-            EventList.ItemTemplate = new DataTemplate(LoadEventTemplate);
+            EventList.GroupHeaderTemplate = CreateGroupHeaderTemplate();
+            EventList.ItemTemplate = new DataTemplate(LoadDataTemplate);
             eventLayout.Children.Add(EventList);
             listGrid.Children.Add(eventLayout);
 
@@ -513,46 +511,6 @@ namespace DalneDor.Views
             }
         }
 
-        protected override void OnAppearing()
-        {
-            try
-            {
-                base.OnAppearing();
-
-                if (EventList != null)
-                    EventList.SelectedItem = null;
-                if(vm != null)
-                {
-                    if (vm.EventsList != null)
-                        vm.EventsList.Clear();
-                    vm.SelectedEvents = null;
-                    vm.IsAutoSuggestion = false;
-                    // Clears the previous list, selection and suggestion state first so a return
-                    // to the page never shows stale rows or a stuck suggestion panel.
-                    vm.LoadEventList(!vm.IsMenuTappedFromHome, true);
-
-                    // Falls back to a plain reload when the first load leaves no groups, no
-                    // events, or fewer than two events in total; the null check comes after the ?.
-                    // checks, so a null list still reaches it.
-                    if (vm.GroupEventsList?.Count == 0 || vm.GroupEventsList == null || vm.GroupEventsList?.SelectMany(y => y.Events).Count() == 0 || vm.GroupEventsList.SelectMany(y => y.Events).Count() < 2)
-                        vm.LoadEventList(false);
-
-                    vm.UpdateWatchList();
-
-                    // The filled icon marks that an advanced filter is still applied app-wide.
-                    vm.FilterImageSource = (App.AppEvent.HasAdvanceFilter) ? vm.FilledFilterImage : vm.DefaultFilterImage;
-                }
-
-                // Tracking must run before CheckAppVersion reads CurrentVersion.
-                VersionTracking.Track();
-                CheckAppVersion();
-            }
-            catch (Exception ex)
-            {
-                App.CrashAnalytics.TrackCrashes(ex);
-            }
-        }
-
         /// <summary>
         /// Async void so OnAppearing does not wait for the server; its own catch is needed because
         /// exceptions here cannot reach the caller.
@@ -585,55 +543,6 @@ namespace DalneDor.Views
                         }
                     }
                 }
-            }
-            catch (Exception ex)
-            {
-                App.CrashAnalytics.TrackCrashes(ex);
-            }
-        }
-
-        void SearchBar_TextChanged(System.Object sender, Xamarin.Forms.TextChangedEventArgs e)
-        {
-            try
-            {
-                if(vm != null)
-                {
-                    // When the old text was empty (first keystroke or text set from the view
-                    // model) nothing changes here; when the new text is empty the panel is hidden
-                    // below.
-                    if (!string.IsNullOrEmpty(e.NewTextValue) && !string.IsNullOrEmpty(e.OldTextValue))
-                    {
-                        // Suggestions appear only from the third character; with one or two
-                        // characters the panel is hidden.
-                        vm.IsAutoSuggestion = e.NewTextValue.Length > 2 ? true : false;
-                        vm.SelectedEvents = null;
-                        if (vm.AutoSuggestEvent != null)
-                            vm.AutoSuggestEvent.Clear();
-                        // Suggestions are drawn only from events already loaded, so an empty event
-                        // list gives an empty panel rather than a search.
-                        if (e.NewTextValue.Length > 2 && vm.EventsList != null && vm.EventsList.Count > 0)
-                            vm.AutoSuggestEvent = new System.Collections.ObjectModel.ObservableCollection<Event>(vm.GetAutoSuggestEvent(e.NewTextValue));
-                    }
-                    else if (string.IsNullOrEmpty(e.NewTextValue))
-                        vm.IsAutoSuggestion = false;
-                }
-            }
-            catch (Exception ex)
-            {
-                App.CrashAnalytics.TrackCrashes(ex);
-                // Hides the panel on any failure so the event list below becomes visible again.
-                vm.IsAutoSuggestion = false;
-            }
-        }
-
-        void onSearchBoxFocus(System.Object sender, Xamarin.Forms.FocusEventArgs e)
-        {
-            try
-            {
-                // Refocusing reopens the panel only when text remains and earlier suggestions are
-                // still held.
-                if (!string.IsNullOrEmpty(SearchBar?.Text) && vm.AutoSuggestEvent != null && vm.AutoSuggestEvent.Count > 0)
-                    vm.IsAutoSuggestion = true;
             }
             catch (Exception ex)
             {

@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace DalneDor.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HomePage : ContentPage
     {
         private static DataTemplate CreateSuggestionTemplate()

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Xamarin.Essentials;
 
 namespace DalneDor.Views
 {
@@ -17,7 +18,7 @@ namespace DalneDor.Views
             InitializeComponent();
 
             // The header gets its own view model; the rest of the page binds to vm, which is
-            // declared in the XAML.
+            // created by InitializeComponent (HomePage.2).
             AppHeader.BindingContext = new MainAppViewModel(true, new Thickness(0, 0, 5, 0));
 
             // The view model cannot reach page controls, so it asks for tab borders, list
@@ -98,6 +99,49 @@ namespace DalneDor.Views
             vm.IsTapped = false;
 
             vm.IsBusy = false;
+
+            try
+            {
+                if (EventList != null)
+                    EventList.SelectedItem = null;
+                if(vm != null)
+                {
+                    if (vm.EventsList != null)
+                        vm.EventsList.Clear();
+                    vm.SelectedEvents = null;
+                    vm.IsAutoSuggestion = false;
+                    // Clears the previous list, selection and suggestion state first so a return
+                    // to the page never shows stale rows or a stuck suggestion panel.
+                    vm.LoadEventList(!vm.IsMenuTappedFromHome, true);
+
+                    // Falls back to a plain reload when the first load leaves no groups, no
+                    // events, or fewer than two events in total; the null check comes after the ?.
+                    // checks, so a null list still reaches it.
+                    if (vm.GroupEventsList?.Count == 0 || vm.GroupEventsList == null || vm.GroupEventsList?.SelectMany(y => y.Events).Count() == 0 || vm.GroupEventsList.SelectMany(y => y.Events).Count() < 2)
+                        vm.LoadEventList(false);
+
+                    vm.UpdateWatchList();
+
+                    // The filled icon marks that an advanced filter is still applied app-wide.
+                    vm.FilterImageSource = (App.AppEvent.HasAdvanceFilter) ? vm.FilledFilterImage : vm.DefaultFilterImage;
+                }
+
+                // Tracking must run before CheckAppVersion reads CurrentVersion.
+                VersionTracking.Track();
+                CheckAppVersion();
+            }
+            catch (Exception ex)
+            {
+                App.CrashAnalytics.TrackCrashes(ex);
+            }
+        }
+
+        /// <summary>
+        /// Asks a yes/no question; true when the user answers yes.
+        /// </summary>
+        private Task<bool> ShowYesNoAlert(string message, string title, string yes, string no)
+        {
+            return DisplayAlert(title, message, yes, no);
         }
 
         /// <summary>
@@ -190,6 +234,18 @@ namespace DalneDor.Views
         private void onSearchBoxFocus(object sender, FocusEventArgs focusChangedEventArgs)
         {
             vm.RecentViewEvents();
+
+            try
+            {
+                // Refocusing reopens the panel only when text remains and earlier suggestions are
+                // still held.
+                if (!string.IsNullOrEmpty(SearchBar?.Text) && vm.AutoSuggestEvent != null && vm.AutoSuggestEvent.Count > 0)
+                    vm.IsAutoSuggestion = true;
+            }
+            catch (Exception ex)
+            {
+                App.CrashAnalytics.TrackCrashes(ex);
+            }
         }
 
         private void SearchBar_TextChanged(object sender, TextChangedEventArgs e)
@@ -199,6 +255,37 @@ namespace DalneDor.Views
             if (e.NewTextValue == string.Empty)
             {
                 vm.IsSelected = false;
+            }
+
+            try
+            {
+                if(vm != null)
+                {
+                    // When the old text was empty (first keystroke or text set from the view
+                    // model) nothing changes here; when the new text is empty the panel is hidden
+                    // below.
+                    if (!string.IsNullOrEmpty(e.NewTextValue) && !string.IsNullOrEmpty(e.OldTextValue))
+                    {
+                        // Suggestions appear only from the third character; with one or two
+                        // characters the panel is hidden.
+                        vm.IsAutoSuggestion = e.NewTextValue.Length > 2 ? true : false;
+                        vm.SelectedEvents = null;
+                        if (vm.AutoSuggestEvent != null)
+                            vm.AutoSuggestEvent.Clear();
+                        // Suggestions are drawn only from events already loaded, so an empty event
+                        // list gives an empty panel rather than a search.
+                        if (e.NewTextValue.Length > 2 && vm.EventsList != null && vm.EventsList.Count > 0)
+                            vm.AutoSuggestEvent = new MvvmHelpers.ObservableRangeCollection<Services.Response.AutoSuggestion>(vm.GetAutoSuggestEvent(e.NewTextValue));
+                    }
+                    else if (string.IsNullOrEmpty(e.NewTextValue))
+                        vm.IsAutoSuggestion = false;
+                }
+            }
+            catch (Exception ex)
+            {
+                App.CrashAnalytics.TrackCrashes(ex);
+                // Hides the panel on any failure so the event list below becomes visible again.
+                vm.IsAutoSuggestion = false;
             }
         }
 

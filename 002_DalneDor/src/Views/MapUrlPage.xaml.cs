@@ -1,6 +1,5 @@
 using System;
 using DalneDor.Models;
-using DalneDor.Service;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using DalneDor.ViewModels;

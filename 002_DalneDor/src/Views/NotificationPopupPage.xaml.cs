@@ -1,7 +1,6 @@
 using Plugin.Settings.Abstractions;
 using Rg.Plugins.Popup.Animations;
 using Rg.Plugins.Popup.Enums;
-using DalneDor.CommonServices;
 using DalneDor.Models;
 using DalneDor.ViewModels;
 using Xamarin.Essentials;
