@@ -2,6 +2,7 @@ using DalneDor.Common;
 using DalneDor.DependencyInjection;
 using System.Text;
 
+[assembly: Xamarin.Forms.Dependency(typeof(DalneDor.Droid.AndroidDevice))]
 namespace DalneDor.Droid
 {
     public class AndroidDevice : IDevice

@@ -3,6 +3,7 @@ using DalneDor.Common;
 using DalneDor.DependencyInjection;
 using System;
 
+[assembly: Xamarin.Forms.Dependency(typeof(DalneDor.Droid.FirebaseEvents))]
 namespace DalneDor.Droid
 {
     public class FirebaseEvents : IFirebaseEvents

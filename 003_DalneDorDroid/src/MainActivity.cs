@@ -72,7 +72,7 @@ namespace DalneDor.Droid
 
             global::Xamarin.Forms.Forms.Init(this, bundle);
             CarouselViewRenderer.Init();
-            Popup.Init(this, bundle);
+            Rg.Plugins.Popup.Popup.Init(this, bundle);
             // Asks for call and location permissions on every launch; results come back through
             // OnRequestPermissionsResult.
             RunTimePermission();

@@ -4,6 +4,7 @@ using DalneDor.Common;
 using System;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(DalneDor.Droid.PhoneCall_Android))]
 namespace DalneDor.Droid
 {
     public class PhoneCall_Android : IPhoneCall

@@ -11,6 +11,12 @@ namespace DalneDor.Common
         LocalNotification = 4,
         EventListing = 5,
         FreeTicket = 6,
-        Thanks25=7
+        Thanks25=7,
+        // Names the Android head sends and reads for the same values.
+        PromoCode = NewUser, EventFavoratie = NewUser,
+        OneDayNotification = VenueMap, FavoritedEventResultAlert = VenueMap,
+        Discount = AppUpdateNotification, CouldYouSponsor = AppUpdateNotification,
+        Chat = EventListing, PushAlert = EventListing,
+        FreeTicketConcierge = FreeTicket
     }
 }

@@ -61,7 +61,7 @@ namespace Android.Host
         public static Queue<string> Answers { get; } = new Queue<string>();
         public static bool AutoAnswer { get; set; } = true;
         /// <summary>The open popups (Rg.Plugins.Popup), bottom first.</summary>
-        internal static Func<IEnumerable<Page>> Popups = () => Enumerable.Empty<Page>();
+        internal static IEnumerable<Page> Popups() => Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack;
 
         internal static void Init()
         {

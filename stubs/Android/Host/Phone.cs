@@ -121,7 +121,7 @@ namespace Android.Host
                 var popup = FormsPlatform.Popups().LastOrDefault();
                 var main = Xamarin.Forms.Application.Current?.MainPage;
                 if (alert != null) alert.Answer(alert.Buttons.LastOrDefault());
-                else if (popup != null) { if (!popup.SendBackButtonPressed()) PopPopup(); }
+                else if (popup != null) { if (!popup.SendBackButtonPressed()) Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(); }
                 else if (main?.Navigation.ModalStack.Count > 0) { if (!main.Navigation.ModalStack.Last().SendBackButtonPressed()) main.Navigation.PopModalAsync(); }
                 else if (main == null || !main.SendBackButtonPressed())
                 {
@@ -132,8 +132,6 @@ namespace Android.Host
             });
             Pump();
         }
-
-        internal static Action PopPopup = () => { };
 
         /// <summary>Taps what shows <paramref name="text"/> (see Screen.Find).</summary>
         public void Tap(string text)
