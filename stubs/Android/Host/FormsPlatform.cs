@@ -60,8 +60,8 @@ namespace Android.Host
         /// its first button (accept), else it stays open for a tap.</summary>
         public static Queue<string> Answers { get; } = new Queue<string>();
         public static bool AutoAnswer { get; set; } = true;
-        /// <summary>The open popups (Rg.Plugins.Popup), bottom first.</summary>
-        internal static IEnumerable<Page> Popups() => Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack;
+        /// <summary>The open popups (Rg.Plugins.Popup) of the running app, bottom first (an earlier activity's went with it).</summary>
+        internal static IEnumerable<Page> Popups() => Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Where(p => p.Parent == Application.Current);
 
         internal static void Init()
         {

@@ -26,6 +26,7 @@ namespace Android.Host
     {
         static List<Assembly> appAssemblies;
         bool stopped;
+        int crashesBefore;
 
         public static Phone Current { get; private set; }
         /// <summary>The activity on screen (null once the app was closed with back).</summary>
@@ -38,6 +39,7 @@ namespace Android.Host
         public static Phone Start(Intent intent = null, string packageName = "com.ZallaNix.eventPrice")
         {
             var phone = Current = new Phone();
+            lock (MainLoop.Crashes) phone.crashesBefore = MainLoop.Crashes.Count;
             MainLoop.Invoke(() =>
             {
                 Application.Reset(packageName);
@@ -289,7 +291,8 @@ namespace Android.Host
         public string DeviceId => Android.Provider.Settings.Secure.GetString(Context.ContentResolver, Android.Provider.Settings.Secure.AndroidId);
         public List<Alert> Alerts { get { lock (FormsPlatform.Alerts) return FormsPlatform.Alerts.ToList(); } }
         public List<string> AlertLog => FormsPlatform.Log.ToList();
-        public List<Exception> Crashes { get { lock (MainLoop.Crashes) return MainLoop.Crashes.ToList(); } }
+        /// <summary>Exceptions nothing in the app caught on the main thread since this install.</summary>
+        public List<Exception> Crashes { get { lock (MainLoop.Crashes) return MainLoop.Crashes.Skip(crashesBefore).ToList(); } }
         #endregion
 
         #region - The installed app -
