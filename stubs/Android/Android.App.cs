@@ -97,7 +97,7 @@ namespace Android.App
     {
         public string Title { get; internal set; }
         public string Message { get; internal set; }
-        public void Show() => ((ApplicationContext)Application.Context).Dialogs.Add(this);
+        public void Show() => Android.Host.FormsPlatform.Open(new Android.Host.Alert(Title, Message, new string[0], _ => { }));
         public override string ToString() => $"{Title}: {Message}";
     }
 

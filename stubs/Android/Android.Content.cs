@@ -51,7 +51,6 @@ namespace Android.Content
             [AlarmService] = new AlarmManager(),
         };
         internal readonly List<Intent> StartedActivities = new List<Intent>();
-        internal readonly List<Dialog> Dialogs = new List<Dialog>();
 
         internal ApplicationContext(string packageName) { this.packageName = packageName; }
         public override string PackageName => packageName;
