@@ -16,7 +16,7 @@ namespace DalneDor.Droid
         {
             var folder = Environment.GetEnvironmentVariable("DALNEDOR_DATA_DIR");
             if (string.IsNullOrEmpty(folder))
-                folder = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+                folder = Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create);
             Directory.CreateDirectory(folder);
             return new SQLiteConnection(Path.Combine(folder, Utility.SQLiteDBName));
         }

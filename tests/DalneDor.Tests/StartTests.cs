@@ -12,11 +12,8 @@ public class StartTests
     [Fact]
     public void MainActivityShowsTheStartTabStoresTheTokenAndSurvivesStopAndResume()
     {
-        var dir = Directory.CreateTempSubdirectory("dalnedor-").FullName;
-        Environment.SetEnvironmentVariable("DALNEDOR_DATA_DIR", dir);
-        Environment.SetEnvironmentVariable("DALNEDOR_SETTINGS", Path.Combine(dir, "settings.json"));
-
-        var phone = Phone.Start();
+        var phone = Install.Start(keepReferralPopup: true);
+        var dir = Install.Dir;
         var screen = phone.ScreenText();
 
         Assert.IsType<DalneDor.Droid.MainActivity>(phone.Activity);
