@@ -101,10 +101,12 @@ namespace DalneDor.Droid
                         App.AutoSuggestion.Id = Int32.Parse(Id);
                         App.AutoSuggestion.SearchBY = Int32.Parse(SearchType);
                         App.AutoSuggestion.Name = SearchBy;
+                        App.TypeOfNotification = 5;
                     }
                     else if(EventId!=null)
                     {
                         App.EventId = EventId;
+                        App.TypeOfNotification = 2;
                         // Clears ticket count and price alert so an event opened by link does not
                         // inherit values from a previous alert.
                         App.NoOfTicket = null;
@@ -209,6 +211,7 @@ namespace DalneDor.Droid
                 App.Thanks25PromoCode = string.Empty;
                 App.IsChatFromFreeTicket = false;
                 App.NotificationBunchId = 0;
+                App.TypeOfNotification = 0;
                 DalneDor.Helpers.PushNotification push = new DalneDor.Helpers.PushNotification();
                 // The local reminder shows a fixed best-price popup and skips all push handling.
                 if (!string.IsNullOrEmpty(this.Intent.Action) && this.Intent.Action.Equals("LocalNotifierIntent"))
@@ -232,6 +235,7 @@ namespace DalneDor.Droid
                         // A non-numeric notificationType throws and the catch below drops the
                         // whole tap handling.
                         short notificationType = Convert.ToInt16(typeVal);
+                        App.TypeOfNotification = notificationType;
                         if (this.Intent != null)
                         {
                             // A missing bunch id extra converts to 0.

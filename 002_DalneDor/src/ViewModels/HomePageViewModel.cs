@@ -72,13 +72,8 @@ namespace DalneDor.ViewModels
         {
             this.IsAutoSuggestion = false;
             this.paramterInfo = new UrlParameter();
-            // States and categories load on a worker thread, so StateList and CategoryList can
-            // still be null when the page first reads them.
-            Task.Run(() =>
-            {
-                this.GetStates();
-                this.GetCategoryList();
-            });
+            this.GetStates();
+            this.GetCategoryList();
         }
         #endregion.
         #region Properties.
@@ -342,10 +337,8 @@ namespace DalneDor.ViewModels
                     this.MaxPriceRange = value.MaxPriceRange;
                     this.MinPriceRange = value.MinPriceRange;
 
-                    // Throws if value.SelectedCategory is null, if CategoryList has not been
-                    // loaded yet by the constructor's background task, or if two categories share
-                    // the id.
-                    this.SelectedCategory = this.CategoryList.SingleOrDefault(_ => _.CategoryId.Equals(value.SelectedCategory.CategoryId));
+                    // Throws if two categories share the id.
+                    this.SelectedCategory = this.CategoryList.SingleOrDefault(_ => _.CategoryId.Equals(value.SelectedCategory?.CategoryId));
                 }
 
                 this.OnPropertyChanged(nameof(SelectedCategory));

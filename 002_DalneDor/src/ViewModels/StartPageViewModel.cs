@@ -54,12 +54,7 @@ namespace DalneDor.ViewModels
             try
             {
                 App.NotificationBunchId = 0;
-                // The state list is filled on a background thread, so StateList can still be null
-                // when the location code reads it.
-                Task.Run(() =>
-                {
-                    GetStates();
-                });
+                GetStates();
                 InIt();
                 AutoSelected = IsAutoSuggestion = false;
                 SportsImage = "sports";
