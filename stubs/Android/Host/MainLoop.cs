@@ -24,6 +24,10 @@ namespace Android.Host
 
         static MainLoop()
         {
+            // The host and tests block threads while they wait for the app; keep enough pool threads that the app's
+            // async work (HTTP continuations) does not queue behind them for the pool's slow thread injection.
+            ThreadPool.GetMinThreads(out var workers, out var io);
+            ThreadPool.SetMinThreads(Math.Max(workers, 16), Math.Max(io, 16));
             DiagnosticListener.AllListeners.Subscribe(new Observer<DiagnosticListener>(l =>
             {
                 if (l.Name == "HttpHandlerDiagnosticListener")
