@@ -12,6 +12,10 @@ static class Install
     /// unless <paramref name="keepReferralPopup"/>.</summary>
     public static Phone Start(Intent intent = null, bool keepReferralPopup = false)
     {
+        // A new process: the app's static state starts empty.
+        foreach (var p in typeof(App).GetProperties(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public))
+            if (p.CanWrite) p.SetValue(null, p.PropertyType.IsValueType ? Activator.CreateInstance(p.PropertyType) : null);
+        DalneDor.Helpers.Helper.SelectedState = null;
         Dir = Directory.CreateTempSubdirectory("dalnedor-").FullName;
         Environment.SetEnvironmentVariable("DALNEDOR_DATA_DIR", Dir);
         Environment.SetEnvironmentVariable("DALNEDOR_SETTINGS", Path.Combine(Dir, "settings.json"));
