@@ -132,8 +132,8 @@ namespace Android.Host
                 case DatePicker d:
                     add("DatePicker", $": {d.Date.ToString(d.Format ?? "d")}", null, d, page, null, true);
                     break;
-                case Image img when TapOf(img) != null:
-                    add("image", $"[Image: {SourceName(img.Source)}] (tap)", SourceName(img.Source), img, page, TapOf(img), false);
+                case Image img when TapOf(img) != null || img.Source is StreamImageSource:
+                    add("image", $"[Image: {SourceName(img.Source)}]{(TapOf(img) != null ? " (tap)" : "")}", SourceName(img.Source), img, page, TapOf(img), false);
                     break;
                 case ImageButton ib:
                     add("button", $"[ImageButton: {SourceName(ib.Source)}]", SourceName(ib.Source), ib, page, () => ((IButtonController)ib).SendClicked(), false);
@@ -142,7 +142,7 @@ namespace Android.Host
                     add("busy", "(busy)", null, ai, page, null, false);
                     break;
                 case WebView w:
-                    add("web", $"WebView: {(w.Source as UrlWebViewSource)?.Url}", null, w, page, null, false);
+                    add("web", $"WebView: {(w.Source as UrlWebViewSource)?.Url ?? HtmlTitle(w.Source as HtmlWebViewSource)}", null, w, page, null, false);
                     break;
                 case TextCell tc:
                     add("item", $"- {tc.Text}{(string.IsNullOrEmpty(tc.Detail) ? "" : " / " + tc.Detail)}", tc.Text, tc, page, TapOf(tc), false);
@@ -176,9 +176,20 @@ namespace Android.Host
         {
             FileImageSource f => f.File,
             UriImageSource u => u.Uri?.ToString(),
+            StreamImageSource s => $"{Bytes(s)} bytes",
             null => "",
             _ => source.GetType().Name,
         };
+
+        static string HtmlTitle(HtmlWebViewSource h) =>
+            h?.Html == null ? null : "html: " + System.Text.RegularExpressions.Regex.Match(h.Html, "<title>(.*?)</title>").Groups[1].Value;
+
+        static long Bytes(StreamImageSource s)
+        {
+            var copy = new System.IO.MemoryStream();
+            s.Stream(default).Result.CopyTo(copy);
+            return copy.Length;
+        }
 
         /// <summary>The screen as text, one line per thing shown.</summary>
         public static string Text() => string.Join(Environment.NewLine, Items().Where(i => i.Line != null).Select(i => i.Line));

@@ -1,0 +1,143 @@
+using Android.Host;
+using DalneDor.Helpers;
+using DalneDor.Views;
+using Rg.Plugins.Popup.Pages;
+using Rg.Plugins.Popup.Services;
+using StubServer;
+using Xamarin.Forms;
+using Xunit;
+
+namespace DalneDor.Tests;
+
+/// <summary>Support jobs: live chat, helpline, page tips, rating, best-price claim and reminder, app update, My Tickets, error log.</summary>
+[Collection("App")]
+public class SupportJobsTests
+{
+    static string Dialled(Phone phone) => phone.StartedActivities.LastOrDefault(i => i.Action == "android.intent.action.CALL")?.Data?.ToString();
+    static string Store(Phone phone) => phone.StartedActivities.LastOrDefault(i => i.Action == "android.intent.action.VIEW")?.Data?.ToString();
+
+    // A fresh install; the new device's referral popup can come after Install.Start looked for it, so wait for it here.
+    static Phone Start()
+    {
+        var phone = Install.Start(keepReferralPopup: true);
+        Assert.True(phone.WaitFor(() => Screen.Text().Contains("== ReferalCodePopUp")));
+        phone.Tap("Cancel");
+        return phone;
+    }
+
+    // Pages nothing in the app opens, opened the way their code expects.
+    static void Popup(Phone phone, Func<PopupPage> page) { phone.OnMain(() => PopupNavigation.Instance.PushAsync(page())); phone.Pump(); }
+
+    [Fact]
+    public void HeaderChatIconOpensLiveChatWithItsPageLoadedAndBackReturns()
+    {
+        var phone = Start();
+        phone.Tap("chat_icon");
+        Assert.Contains("== ZendDeskChat: Live Chat", phone.ScreenText());
+        Assert.Contains("WebView: html: Live Chat", phone.ScreenText());
+        Assert.True(phone.WaitFor(() => !Screen.Text().Contains("(busy)"), 15000));
+        phone.Tap("ic_action_arrow_back");
+        Assert.Contains("== StartPage: Start", phone.ScreenText());
+        Assert.DoesNotContain("ZendDeskChat", phone.ScreenText());
+    }
+
+    [Fact]
+    public void HeaderPhoneIconCallsTheHelpline()
+    {
+        var phone = Start();
+        phone.Tap("phone_icon");
+        Assert.Equal("tel:5550100100", Dialled(phone));
+    }
+
+    [Fact]
+    public void PageTipsShowTheServersInstructionImages()
+    {
+        var phone = Start();
+        phone.Tap("Page Tips");
+        var sizes = Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "images"), "*.png").Order().Select(f => $"[Image: {new FileInfo(f).Length} bytes]").ToList();
+        Assert.NotEmpty(sizes);
+        Assert.True(phone.WaitFor(() => Screen.Items().Count(i => i.Line?.EndsWith(" bytes]") == true) == sizes.Count));
+        Assert.Equal(sizes, Screen.Items().Select(i => i.Line).Where(l => l?.EndsWith(" bytes]") == true));
+        // The popup variant, which nothing opens, shows the same images.
+        Popup(phone, () => new AppInstructionPage());
+        Assert.Equal(sizes.Count * 2, phone.ScreenText().Split('\n').Count(l => l.Trim().EndsWith(" bytes]")));
+    }
+
+    [Fact]
+    public void AfterTheAppWasUsedAndStoppedTheNextStartAsksForARating()
+    {
+        var phone = Start();
+        Assert.DoesNotContain("AppReViewPopupPage", phone.ScreenText());
+        phone.Stop();
+        phone.Launch();
+        Assert.Contains("== AppReViewPopupPage", phone.ScreenText());
+        phone.Tap("Remind me Later");
+        Assert.DoesNotContain("AppReViewPopupPage", phone.ScreenText());
+        Assert.Equal(2, AppReviewSettings.ReviewDecision);
+        phone.Stop();
+        phone.Launch();
+        phone.Tap("Yes, Rate Your App");
+        Assert.DoesNotContain("AppReViewPopupPage", phone.ScreenText());
+        Assert.Equal("market://details?id=com.ZallaNix.eventPrice", Store(phone));
+        phone.Stop();
+        phone.Launch();
+        Assert.DoesNotContain("AppReViewPopupPage", phone.ScreenText());
+
+        phone = Start();
+        phone.Stop();
+        phone.Launch();
+        phone.Tap("No, Thanks");
+        Assert.Equal(3, AppReviewSettings.ReviewDecision);
+        phone.Stop();
+        phone.Launch();
+        Assert.DoesNotContain("AppReViewPopupPage", phone.ScreenText());
+    }
+
+    [Fact]
+    public void BestPriceClaimIsSentWithAllFieldsAndNotWithOneEmpty()
+    {
+        var phone = Start();
+        int claims = Server.Claims.Count;
+        Popup(phone, () => new BestPriceGuaranteePage());
+        foreach (var (field, text) in new[] { ("Event Name", "Rockets vs Spurs"), ("Event Section", "104"), ("Event Row", "F"), ("Quantity", "2"), ("Competitors Name", "OtherTix"), ("Competitors Price", "$90") })
+            phone.Type(field, text);
+        phone.Tap("Submit");
+        Assert.Contains("Entry 2: \"\" (Venue name is required)", phone.ScreenText());
+        Assert.Equal(claims, Server.Claims.Count);
+
+        phone.Type("Venue name is required", "Toyota Center");
+        phone.Tap("Submit");
+        Assert.Contains("Success!: Thank you! Your best price guarantee request has been submitted. [Ok] -> Ok", phone.AlertLog);
+        Assert.DoesNotContain("BestPriceGuaranteePage", phone.ScreenText());
+        var claim = Server.Claims.Last();
+        Assert.Equal((phone.DeviceId, "Rockets vs Spurs", "Toyota Center", "104", "F", 2, "OtherTix", "$90", "P"),
+            (claim.DeviceId, claim.EventName, claim.EventVenue, claim.EventSection, claim.EventRow, claim.Quantity, claim.CompetitorsName, claim.CompetitorsPrice, claim.GiftCardStattus));
+    }
+
+    [Fact]
+    public void MyTicketsShowsItsPage()
+    {
+        var phone = Start();
+        phone.OnMain(() => Application.Current.MainPage.Navigation.PushAsync(new MyTickets()));
+        phone.Pump();
+        Assert.Contains("== MyTickets: My Tickets", phone.ScreenText());
+        Assert.Contains("Label: Booked ticket is not available", phone.ScreenText());
+    }
+
+    [Fact]
+    public void AnErrorCaughtInTheAppIsReportedWithTheDeviceDetails()
+    {
+        var phone = Start();
+        int logs = Server.Logs.Count;
+        Popup(phone, () => new BestPriceGuaranteePage());
+        foreach (var (field, text) in new[] { ("Event Name", "Rockets vs Spurs"), ("Venue Name", "Toyota Center"), ("Event Section", "104"), ("Event Row", "F"), ("Quantity", "two"), ("Competitors Name", "OtherTix"), ("Competitors Price", "$90") })
+            phone.Type(field, text);
+        phone.Tap("Submit");
+        Assert.Contains("Alert!: Application error [Ok] -> Ok", phone.AlertLog);
+        Assert.True(phone.WaitFor(() => Server.Logs.Count > logs));
+        var log = Server.Logs.Last();
+        Assert.Contains("BestPriceGuaranteeViewModel", log.LogDetails.ErrorLocation);
+        Assert.Equal(("Virtual", "Stand-in", "Stand-in device", "Android", "Phone"),
+            (log.DeviceDetails.Device, log.DeviceDetails.Manufacturer, log.DeviceDetails.DeviceName, log.DeviceDetails.Platform, log.DeviceDetails.Idiom));
+    }
+}
