@@ -15,6 +15,15 @@ public class SupportJobsTests
 {
     static string Dialled(Phone phone) => phone.StartedActivities.LastOrDefault(i => i.Action == "android.intent.action.CALL")?.Data?.ToString();
     static string Store(Phone phone) => phone.StartedActivities.LastOrDefault(i => i.Action == "android.intent.action.VIEW")?.Data?.ToString();
+    static int StoreOpened(Phone phone) => phone.StartedActivities.Count(i => i.Action == "android.intent.action.VIEW" && i.Data.ToString().StartsWith("market://details?id="));
+
+    // A search with no results shows the results page (HomePage).
+    static void SearchNothing(Phone phone)
+    {
+        phone.Type("Artist, Team, Venue or City", "zzqqxx");
+        phone.Submit("Artist, Team, Venue or City");
+        Assert.Contains("Label: No listing found. Please call", phone.ScreenText());
+    }
 
     // A fresh install; the new device's referral popup can come after Install.Start looked for it, so wait for it here.
     static Phone Start()
@@ -42,11 +51,14 @@ public class SupportJobsTests
     }
 
     [Fact]
-    public void HeaderPhoneIconCallsTheHelpline()
+    public void HeaderPhoneIconAndNoResultsLinkCallTheHelpline()
     {
         var phone = Start();
         phone.Tap("phone_icon");
         Assert.Equal("tel:5550100100", Dialled(phone));
+        SearchNothing(phone);
+        phone.Tap("(555) 010-0100");
+        Assert.Equal("tel:5550100123", Dialled(phone)); // the number the code dials, not the one its label shows
     }
 
     [Fact]
@@ -112,6 +124,63 @@ public class SupportJobsTests
         var claim = Server.Claims.Last();
         Assert.Equal((phone.DeviceId, "Rockets vs Spurs", "Toyota Center", "104", "F", 2, "OtherTix", "$90", "P"),
             (claim.DeviceId, claim.EventName, claim.EventVenue, claim.EventSection, claim.EventRow, claim.Quantity, claim.CompetitorsName, claim.CompetitorsPrice, claim.GiftCardStattus));
+    }
+
+    [Fact]
+    public void AfterAnEventPageTheBestPriceReminderIsPostedAndItsPopupCalls()
+    {
+        var phone = Start();
+        App.IsMapPageVisited = false; // as in a new process
+        phone.Stop();
+        Assert.Empty(phone.Alarms);
+        phone.Resume();
+        phone.Tap("Discount Tickets");
+        Assert.True(phone.WaitFor(() => Screen.Items().Any(i => i.Kind == "item")));
+        phone.Tap("Harbor Lights");
+        Assert.Contains("== MapUrlPage", phone.ScreenText());
+        phone.Stop();
+        Assert.Single(phone.Alarms);
+        Assert.Equal(1, phone.FireAlarms(all: true));
+        Assert.Equal("Best Price Guarantee", phone.Notifications.Single().Title);
+        phone.TapNotification(0);
+        Assert.Contains("== NotificationPopupPage", phone.ScreenText());
+        Assert.Contains("Call us at 555-010-0100", phone.ScreenText());
+        phone.Tap("Call");
+        Assert.Equal("tel:5550100100", Dialled(phone));
+        Assert.DoesNotContain("NotificationPopupPage", phone.ScreenText());
+    }
+
+    [Fact]
+    public void AppUpdateIsOfferedWhenTheResultsPageAppears()
+    {
+        var phone = Start();
+        try
+        {
+            Server.LatestAppVersion = "1.1"; // the app is 1.0
+            SearchNothing(phone);
+            Assert.Contains("APP UPDATE!!: New version is available, Do you want to update? [Yes][No] -> Yes", phone.AlertLog);
+            Assert.Equal(1, StoreOpened(phone));
+
+            Server.MinimumAppVersion = "1.1";
+            phone.Tap("ic_action_arrow_back");
+            SearchNothing(phone);
+            Assert.Contains("App Update!!: New version available, need to upgrade [Close] -> Close", phone.AlertLog);
+
+            Server.LatestAppVersion = Server.MinimumAppVersion = "1.0";
+            int alerts = phone.AlertLog.Count;
+            phone.Tap("ic_action_arrow_back");
+            SearchNothing(phone);
+            Assert.Equal(alerts, phone.AlertLog.Count);
+            Assert.Equal(1, StoreOpened(phone));
+        }
+        finally { Server.LatestAppVersion = Server.MinimumAppVersion = "1.0"; }
+
+        // The update notification popup, which nothing raises, opened as StartPageViewModel opens its popup.
+        phone.OnMain(() => App.NotificationPopupModel = new Models.NotificationPopupModel { NotificationType = Common.NotificationType.AppUpdateNotification, NotificationTitle = "App Update", NotificationMessage = "A new version is available" });
+        Popup(phone, () => new NotificationPopupPage(App.NotificationPopupModel));
+        phone.Tap("Update");
+        Assert.Equal(2, StoreOpened(phone));
+        Assert.DoesNotContain("NotificationPopupPage", phone.ScreenText());
     }
 
     [Fact]

@@ -533,7 +533,7 @@ namespace DalneDor.Views
                             // Informative offers an optional update; ServerError is shown as a
                             // required upgrade with only a Close button.
                             case ConnectionStatus.Informative:
-                                await ShowYesNoAlert("New version is available, Do you want to update?", "APP UPDATE!!", "Yes", "No");
+                                if (await ShowYesNoAlert("New version is available, Do you want to update?", "APP UPDATE!!", "Yes", "No")) DependencyService.Get<DependencyInjection.IApplicationUpdate>().ApplicationUpdate();
                                 break;
                             case ConnectionStatus.ServerError:
                                 await DisplayAlert("App Update!!", "New version available, need to upgrade", "Close");
