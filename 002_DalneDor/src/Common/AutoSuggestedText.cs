@@ -47,7 +47,7 @@ namespace DalneDor.Common
                         CitiesRequested = 0
                     };
                     var url = new StringBuilder();
-                    url.Append("https://www.tn-apis.com/catalog/v1/suggest?");
+                    url.Append(TicketAppResource.CatalogURL + "suggest?");
                     url.Append(string.Format("q={0}", autoSuggestionParameter.q));
                     url.Append(string.Format("&eventsRequested={0}", autoSuggestionParameter.EventsRequested));
                     url.Append(string.Format("&performersRequested={0}", autoSuggestionParameter.PerformersRequested));

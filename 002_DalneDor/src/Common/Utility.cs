@@ -36,7 +36,7 @@ namespace DalneDor.Common
         /// <summary>
         ///  Constant for Suggested Event END POINT
         /// </summary>
-        public const string AutoSuugestedEventApi = "https://www.tn-apis.com/catalog/v1/suggest?";
+        public static readonly string AutoSuugestedEventApi = TicketAppResource.CatalogURL + "suggest?";
         public const string EventRequestedParam = "&eventsRequested={0}";
         public const string PerformersRequestedParam = "&performersRequested={0}";
         public const string VenueRequestedParam = "&venuesRequested={0}";
@@ -80,8 +80,8 @@ namespace DalneDor.Common
         /// <summary>
         ///  Constant for Parametre Calls
         /// </summary>
-        public const string SignleEventAPI = "https://www.tn-apis.com/catalog/v1/events/{0}";
-        public const string EventsAPIUrl = "https://www.tn-apis.com/catalog/v1/events/search";
+        public static readonly string SignleEventAPI = TicketAppResource.CatalogURL + "events/{0}";
+        public static readonly string EventsAPIUrl = TicketAppResource.CatalogURL + "events/search";
         /// <summary>
         /// Begins with '?', so it must come first; every other Param fragment starts with '&amp;'.
         /// </summary>
@@ -259,7 +259,7 @@ namespace DalneDor.Common
         public const string AppStoreUpdateUrl = "itms-apps://itunes.apple.com/app/idYOUR_IOS_APP_ID";
         public const string NoInformation = "No information is added";
         public const string LocalNotificationPopupMessage = "Questions about our best price guarantee?  Call us at 555-555-0100";
-        public const string DiscountTicketsApiUrl = "https://www.zallanix.example/api/lists/95";
+        public static readonly string DiscountTicketsApiUrl = TicketAppResource.DiscountListURL;
         public const string RewardPointUrl = "api/PurchaseHistory/PurchaseHistoryInfo?emailId=";
         public const string RedeemDetailUrl = "api/RedeemPoints/SaveRedeemPointsDetail";
         public const string RewardMessage= "You must have atleast 250 reward points to redeem.";

@@ -22,7 +22,7 @@ namespace DalneDor.Services
                 try
                 {
                     client.DefaultRequestHeaders.Add("ContentType", "application/json");
-                    var response = await client.GetAsync("https://www.eventshop.example/api/lists/95");
+                    var response = await client.GetAsync(TicketAppResource.DiscountListURL);
 
                     if (response.IsSuccessStatusCode)
                     {

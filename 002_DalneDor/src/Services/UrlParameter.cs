@@ -28,7 +28,7 @@ namespace DalneDor.Services
             StringBuilder url = new StringBuilder();
 
             //String builder append method use for append url coponent
-            url.Append(string.Format("https://www.tn-apis.com/catalog/v1/events/search"));
+            url.Append(string.Format(TicketAppResource.CatalogURL + "events/search"));
             url.Append(string.Format("?q={0}", parameter.Q));
             url.Append(string.Format("&sort={0}", parameter.Sort));
             // A bool formats as "True" or "False", with a capital letter.

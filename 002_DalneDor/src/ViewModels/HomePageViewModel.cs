@@ -72,13 +72,9 @@ namespace DalneDor.ViewModels
         {
             this.IsAutoSuggestion = false;
             this.paramterInfo = new UrlParameter();
-            // States and categories load on a worker thread, so StateList and CategoryList can
-            // still be null when the page first reads them.
-            Task.Run(() =>
-            {
-                this.GetStates();
-                this.GetCategoryList();
-            });
+            // States and categories load here, before the page reads them.
+            this.GetStates();
+            this.GetCategoryList();
         }
         #endregion.
         #region Properties.
@@ -342,10 +338,8 @@ namespace DalneDor.ViewModels
                     this.MaxPriceRange = value.MaxPriceRange;
                     this.MinPriceRange = value.MinPriceRange;
 
-                    // Throws if value.SelectedCategory is null, if CategoryList has not been
-                    // loaded yet by the constructor's background task, or if two categories share
-                    // the id.
-                    this.SelectedCategory = this.CategoryList.SingleOrDefault(_ => _.CategoryId.Equals(value.SelectedCategory.CategoryId));
+                    // Throws if two categories share the id.
+                    this.SelectedCategory = this.CategoryList.SingleOrDefault(_ => _.CategoryId.Equals(value.SelectedCategory?.CategoryId));
                 }
 
                 this.OnPropertyChanged(nameof(SelectedCategory));
@@ -493,7 +487,7 @@ namespace DalneDor.ViewModels
                         CitiesRequested = 0
                     };
                     StringBuilder parameterInfo = new StringBuilder();
-                    parameterInfo.Append("https://www.tn-apis.com/catalog/v1/suggest?");
+                    parameterInfo.Append(TicketAppResource.CatalogURL + "suggest?");
                     parameterInfo.Append(string.Format("q={0}", parameter.q));
                     parameterInfo.Append(string.Format("&eventsRequested={0}", parameter.EventsRequested));
                     parameterInfo.Append(string.Format("&performersRequested={0}", parameter.PerformersRequested));

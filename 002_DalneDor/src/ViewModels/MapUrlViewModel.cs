@@ -371,7 +371,7 @@ namespace DalneDor.ViewModels
                 HttpClient httpClient = baseServiceForApi.GetClientService();
                 // Loads the single event named by App.EventId, which must be set before this is
                 // called.
-                string url = string.Format("https://www.tn-apis.com/catalog/v1/events/{0}", App.EventId);
+                string url = string.Format(TicketAppResource.CatalogURL + "events/{0}", App.EventId);
                 var result = await httpClient.GetAsync(url);
                 // A failed status code or missing content ends the method silently, with no alert
                 // and no navigation.

@@ -54,12 +54,8 @@ namespace DalneDor.ViewModels
             try
             {
                 App.NotificationBunchId = 0;
-                // The state list is filled on a background thread, so StateList can still be null
-                // when the location code reads it.
-                Task.Run(() =>
-                {
-                    GetStates();
-                });
+                // The state list is filled before the location code reads it.
+                GetStates();
                 InIt();
                 AutoSelected = IsAutoSuggestion = false;
                 SportsImage = "sports";
@@ -492,9 +488,9 @@ namespace DalneDor.ViewModels
                     }
                     else
                     {
-                        // The state clause starts with a space so it can follow venueFilter; when
-                        // venueFilter is empty the filter keeps that leading space.
-                        searchTearms.Filter = venueFilter + string.Format(" stateProvince/text/name eq '{0}'", selectedState.StateProvinceLongDesc);
+                        // The state clause starts with a space so it can follow venueFilter and "and";
+                        // when venueFilter is empty the filter keeps that leading space.
+                        searchTearms.Filter = (venueFilter.Length > 0 ? venueFilter + " and" : venueFilter) + string.Format(" stateProvince/text/name eq '{0}'", selectedState.StateProvinceLongDesc);
                     }
 
                 }

@@ -25,6 +25,7 @@ namespace Android.Host
     public sealed class Phone
     {
         static List<Assembly> appAssemblies;
+        static readonly System.Runtime.CompilerServices.ConditionalWeakTable<InputView, object> focusable = new();
         bool stopped;
         int crashesBefore;
 
@@ -150,6 +151,8 @@ namespace Android.Host
                 var e = (InputView)FindNumbered("Entry", entry).Element;
                 foreach (var other in FormsPlatform.VisiblePages().SelectMany(Screen.Elements).OfType<VisualElement>().Where(v => v.IsFocused && v != e))
                     other.SetValue(VisualElement.IsFocusedPropertyKey, false);
+                if (focusable.TryAdd(e, null)) // Unfocus()/Focus() reach the entry as its renderer would pass them on
+                    e.FocusChangeRequested += (_, r) => { e.SetValue(VisualElement.IsFocusedPropertyKey, r.Focus); r.Result = true; };
                 e.SetValue(VisualElement.IsFocusedPropertyKey, true);
                 e.Text = text;
             });

@@ -51,6 +51,7 @@ namespace Android.Host
             for (int g = 0; g < (list.IsGroupingEnabled ? items.Count : 1); g++)
             {
                 var group = list.IsGroupingEnabled ? items.GetGroup(g) : items;
+                if (list.IsGroupingEnabled && group.HeaderContent != null) yield return group.HeaderContent;
                 for (int i = 0; i < group.Count; i++)
                 {
                     var cell = group[i];
