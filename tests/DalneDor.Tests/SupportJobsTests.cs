@@ -22,7 +22,7 @@ public class SupportJobsTests
     {
         phone.Type("Artist, Team, Venue or City", "zzqqxx");
         phone.Submit("Artist, Team, Venue or City");
-        Assert.Contains("Label: No listing found. Please call", phone.ScreenText());
+        Assert.True(phone.WaitFor(() => Screen.Text().Contains("Label: No listing found. Please call")), phone.ScreenText());
     }
 
     // A fresh install; the new device's referral popup can come after Install.Start looked for it, so wait for it here.
