@@ -72,6 +72,7 @@ namespace DalneDor.ViewModels
         {
             this.IsAutoSuggestion = false;
             this.paramterInfo = new UrlParameter();
+            // States and categories load here, before the page reads them.
             this.GetStates();
             this.GetCategoryList();
         }
@@ -486,7 +487,7 @@ namespace DalneDor.ViewModels
                         CitiesRequested = 0
                     };
                     StringBuilder parameterInfo = new StringBuilder();
-                    parameterInfo.Append("https://www.tn-apis.com/catalog/v1/suggest?");
+                    parameterInfo.Append(TicketAppResource.CatalogURL + "suggest?");
                     parameterInfo.Append(string.Format("q={0}", parameter.q));
                     parameterInfo.Append(string.Format("&eventsRequested={0}", parameter.EventsRequested));
                     parameterInfo.Append(string.Format("&performersRequested={0}", parameter.PerformersRequested));
