@@ -20,7 +20,8 @@ static class Install
         Environment.SetEnvironmentVariable("DALNEDOR_DATA_DIR", Dir);
         Environment.SetEnvironmentVariable("DALNEDOR_SETTINGS", Path.Combine(Dir, "settings.json"));
         var phone = Phone.Start(intent);
-        if (!keepReferralPopup && phone.ScreenText().Contains("== ReferalCodePopUp")) phone.Tap("Cancel");
+        // The server answers a new device's registration with the referral popup.
+        if (phone.WaitFor(() => Screen.Text().Contains("== ReferalCodePopUp")) && !keepReferralPopup) phone.Tap("Cancel");
         return phone;
     }
 }

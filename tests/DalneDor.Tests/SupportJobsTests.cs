@@ -26,13 +26,7 @@ public class SupportJobsTests
     }
 
     // A fresh install; the new device's referral popup can come after Install.Start looked for it, so wait for it here.
-    static Phone Start()
-    {
-        var phone = Install.Start(keepReferralPopup: true);
-        Assert.True(phone.WaitFor(() => Screen.Text().Contains("== ReferalCodePopUp")));
-        phone.Tap("Cancel");
-        return phone;
-    }
+    static Phone Start() => Install.Start();
 
     // Pages nothing in the app opens, opened the way their code expects.
     static void Popup(Phone phone, Func<PopupPage> page) { phone.OnMain(() => PopupNavigation.Instance.PushAsync(page())); phone.Pump(); }
