@@ -1,6 +1,6 @@
 // Stands in for Xamarin.Forms' Android platform (Xamarin.Forms.Platform.Android.dll): Forms.Init, ExportRenderer,
 // FormsAppCompatActivity (loads the app, app links, start/resume/sleep in the platform's order) and the renderer
-// bases 003 derives from. The screen itself is kept by Android.Host.FormsPlatform.
+// bases 003 derives from (views and pages). The screen itself is kept by Android.Host.FormsPlatform.
 using System;
 using Android.Host;
 using Xamarin.Forms.Platform.Android;
@@ -34,6 +34,12 @@ namespace Xamarin.Forms.Platform.Android
         {
             this.application = application ?? throw new ArgumentNullException(nameof(application));
             Application.Current = application;
+            // As the platform does when the main page is replaced: the modal pages over the old one go with it.
+            application.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == nameof(Application.MainPage))
+                    while (application.MainPage?.Navigation.ModalStack.Count > 0) application.MainPage.Navigation.PopModalAsync(false);
+            };
             FormsPlatform.Attach(this);
             CheckForAppLink(Intent);
         }
@@ -91,6 +97,20 @@ namespace Xamarin.Forms.Platform.Android
             var old = Element;
             Element = (TView)element;
             OnElementChanged(new ElementChangedEventArgs<TView>(old, Element));
+        }
+    }
+
+    public class PageRenderer : global::Android.Views.View, IRenderer
+    {
+        public PageRenderer(global::Android.Content.Context context) : base(context) { }
+        public Page Element { get; private set; }
+        protected virtual void OnElementChanged(ElementChangedEventArgs<Page> e) { }
+
+        void IRenderer.SetElement(VisualElement element)
+        {
+            var old = Element;
+            Element = (Page)element;
+            OnElementChanged(new ElementChangedEventArgs<Page>(old, Element));
         }
     }
 

@@ -6,6 +6,7 @@ using DalneDor.Services;
 using DalneDor.SQLLiteTable;
 using DalneDor.Views;
 using System;
+using System.Linq;
 using Xamarin.Forms;
 
 namespace DalneDor.ViewModels
@@ -118,7 +119,7 @@ namespace DalneDor.ViewModels
                     this.IsBusy = false;
                     
                     MainRootPage main = new MainRootPage();
-                    main.CurrentPage = new SettingsPage();
+                    main.CurrentPage = main.Children.First(page => page is SettingsPage);
                     NavigationPage.SetHasNavigationBar(main, false);
                     NavigationPage navigationPage = new NavigationPage(main);                   
                     App.Current.MainPage = navigationPage;
