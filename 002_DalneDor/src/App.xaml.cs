@@ -77,7 +77,7 @@ namespace DalneDor
                 }
         }
 
-        private async void LoginTokenValidate()
+        private async System.Threading.Tasks.Task LoginTokenValidate()
         {
             if (!string.IsNullOrEmpty(Settings.AccessToken))
             {
@@ -133,7 +133,7 @@ namespace DalneDor
             // Cancel local notification from Notification tray
             DependencyService.Get<ILocalNotifications>().Cancel(1);
         }
-        private void OnAppStart()
+        private async void OnAppStart()
         {
             if (!string.IsNullOrEmpty(EventId) && EventId != null && TypeOfNotification == 2)
             {
@@ -156,7 +156,7 @@ namespace DalneDor
             else
             {
                 new CreateSQLiteTable();
-                LoginTokenValidate();
+                await LoginTokenValidate();
 
                 MainRootPage mainRootPage = new MainRootPage();
                 NavigationPage.SetHasNavigationBar(mainRootPage, false);

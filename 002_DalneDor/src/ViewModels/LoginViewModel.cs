@@ -262,7 +262,7 @@ namespace DalneDor.ViewModels
                 if (!regex.IsMatch(Login.Email.Name.ToLower().Trim()))
                 {
                     Login.Email.NotValidMessageError = "Email address is not correct";
-                    Login.Email.IsNotValid = true;
+                    isValidForm = Login.Email.IsNotValid = true;
                 }
                 else
                 {
