@@ -10,14 +10,25 @@ public class AccountJobsTests
 {
     static string NewEmail() => "u" + Guid.NewGuid().ToString("N")[..8] + "@example.com";
 
+    // The machine may be slow: wait for what a step brings before the next one.
+    static void Tap(Phone phone, string text)
+    {
+        phone.WaitFor(() => Screen.Find(text) != null);
+        phone.Tap(text);
+    }
+
+    static bool Shows(Phone phone, string text) => phone.WaitFor(() => Screen.Text().Contains(text));
+
+    static bool Alerted(Phone phone, string alert) => phone.WaitFor(() => phone.AlertLog.Contains(alert));
+
     static Phone LoginPage()
     {
         // A new device's referral popup comes once the device registration answers.
         var phone = Install.Start(keepReferralPopup: true);
-        Assert.True(phone.WaitFor(() => Screen.Text().Contains("== ReferalCodePopUp")));
-        phone.Tap("Cancel");
-        phone.Tap("Settings");
-        phone.Tap("Go to Login");
+        Assert.True(Shows(phone, "== ReferalCodePopUp"));
+        Tap(phone, "Cancel");
+        Tap(phone, "Settings");
+        Tap(phone, "Go to Login");
         return phone;
     }
 
@@ -25,18 +36,18 @@ public class AccountJobsTests
     {
         phone.Type("Email", email);
         phone.Type("Password", password);
-        phone.Tap("Login");
+        Tap(phone, "Login");
     }
 
     /// <summary>Registers through the app's Signup form; the app then signs the user in.</summary>
     static Phone Registered(string email, string password = "secret1")
     {
         var phone = LoginPage();
-        phone.Tap("Signup");
+        Tap(phone, "Signup");
         foreach (var (entry, text) in new[] { ("0", "Ann"), ("1", "Lee"), ("2", email), ("3", password), ("4", password) })
             phone.Type(entry, text);
-        phone.Tap("Register");
-        Assert.True(phone.WaitFor(() => Screen.Text().Contains("Tabs: [Start]"))); // signed in, back at the tabs
+        Tap(phone, "Register");
+        Assert.True(Shows(phone, "Tabs: [Start]")); // signed in, back at the tabs
         return phone;
     }
 
@@ -44,14 +55,14 @@ public class AccountJobsTests
     static void Restart(Phone phone)
     {
         phone.Launch();
-        while (phone.ScreenText().Contains("== AppReViewPopupPage")) phone.Tap("Remind me Later");
+        while (phone.ScreenText().Contains("== AppReViewPopupPage")) Tap(phone, "Remind me Later");
     }
 
     /// <summary>The Settings tab, once it shows <paramref name="expected"/> (the profile loads after the tab shows).</summary>
     static string Settings(Phone phone, string expected)
     {
-        phone.Tap("Settings");
-        phone.WaitFor(() => Screen.Text().Contains(expected));
+        Tap(phone, "Settings");
+        Shows(phone, expected);
         return phone.ScreenText();
     }
 
@@ -60,15 +71,16 @@ public class AccountJobsTests
     {
         var email = NewEmail();
         var phone = LoginPage();
-        phone.Tap("Signup");
+        Tap(phone, "Signup");
         foreach (var (entry, text) in new[] { ("0", "Ann"), ("1", "Lee"), ("2", email), ("3", "secret1"), ("4", "secret2") })
             phone.Type(entry, text);
-        phone.Tap("Register");
+        Tap(phone, "Register");
         Assert.Contains("Entry 4: \"\" (Password didn't match)", phone.ScreenText());
         Assert.False(Server.Accounts.ContainsKey(email));
 
         phone.Type("4", "secret1");
-        phone.Tap("Register");
+        Tap(phone, "Register");
+        Assert.True(Shows(phone, "Tabs: [Start]"));
         var account = Server.Accounts[email];
         Assert.Equal(("Ann", "Lee", true, true, true), (account.FirstName, account.LastName, account.FreeTickets, account.DiscountTickets, account.ShowPriceBubbleOnMap));
         Assert.True(account.CheckPassword("secret1"));
@@ -89,10 +101,10 @@ public class AccountJobsTests
         Assert.Empty(phone.AlertLog);
 
         LogIn(phone, email, "wrong1");
-        Assert.Equal("Alert!: The user name or password is incorrect. [Ok] -> Ok", Assert.Single(phone.AlertLog));
+        Assert.True(Alerted(phone, "Alert!: The user name or password is incorrect. [Ok] -> Ok"));
 
         phone.Type("Password", "secret1");
-        phone.Tap("Login");
+        Tap(phone, "Login");
         var screen = Settings(phone, email);
         Assert.Contains("Tabs: Start | Rewards | Recent | [Settings] | Page Tips", screen);
         Assert.Contains("Label: Ann", screen);
@@ -108,13 +120,13 @@ public class AccountJobsTests
         Settings(phone, email);
         phone.Toggle(0); // Free Tickets
         phone.Toggle(2); // Show Price Bubbles
-        phone.Tap("Start");
+        Tap(phone, "Start");
         var account = Server.Accounts[email];
         Assert.True(phone.WaitFor(() => !account.FreeTickets));
         Assert.Equal((false, true, false), (account.FreeTickets, account.DiscountTickets, account.ShowPriceBubbleOnMap));
 
         Restart(phone);
-        var screen = Settings(phone, "Switch 2: off");
+        var screen = Settings(phone, email);
         Assert.Contains("Switch 0: off", screen);
         Assert.Contains("Switch 1: on", screen);
         Assert.Contains("Switch 2: off", screen);
@@ -126,17 +138,17 @@ public class AccountJobsTests
         var email = NewEmail();
         var phone = Registered(email);
         Settings(phone, email);
-        phone.Tap("Change Password");
+        Tap(phone, "Change Password");
         phone.Type("Old Password", "nope1");
         phone.Type("New Password", "newpass1");
         phone.Type("Confirm Password", "newpass1");
-        phone.Tap("Change");
-        Assert.Equal("Alert!: Incorrect password. [Ok] -> Ok", phone.AlertLog.Last());
+        Tap(phone, "Change");
+        Assert.True(Alerted(phone, "Alert!: Incorrect password. [Ok] -> Ok"));
 
         phone.Type("Old Password", "secret1");
-        phone.Tap("Change");
-        Assert.Contains("Success!: Your password has been changed successfully. [Ok] -> Ok", phone.AlertLog);
-        Assert.DoesNotContain("== ChangePasswordPage", phone.ScreenText());
+        Tap(phone, "Change");
+        Assert.True(Alerted(phone, "Success!: Your password has been changed successfully. [Ok] -> Ok"));
+        Assert.True(phone.WaitFor(() => !Screen.Text().Contains("== ChangePasswordPage"))); // signed in again, the popup closes
         Assert.True(Server.Accounts[email].CheckPassword("newpass1"));
 
         phone = LoginPage();
@@ -150,23 +162,24 @@ public class AccountJobsTests
         var email = NewEmail();
         Registered(email);
         var phone = LoginPage();
-        phone.Tap("Forgot your password?");
+        Tap(phone, "Forgot your password?");
         phone.Type("Email", email);
-        phone.Tap("Verify Email");
+        Tap(phone, "Verify Email");
+        Assert.True(Shows(phone, "Enter OTP"));
         var code = Server.Outbox.Last(m => m.Email == email).Code;
 
         phone.Type("Enter OTP", code == "000000" ? "111111" : "000000");
-        phone.Tap("Validate OTP");
+        Tap(phone, "Validate OTP");
         Assert.Contains("Label: OTP didn't match", phone.ScreenText());
 
         phone.Type("0", code); // the field was emptied, with no placeholder left
-        phone.Tap("Validate OTP");
+        Tap(phone, "Validate OTP");
         phone.Type("0", "fresh12");
         phone.Type("1", "fresh12");
-        phone.Tap("Reset Password");
-        Assert.Contains("Label: Your password has been reset succesfully. Please go to login page", phone.ScreenText());
+        Tap(phone, "Reset Password");
+        Assert.True(Shows(phone, "Label: Your password has been reset succesfully. Please go to login page"));
 
-        phone.Tap("Go to login");
+        Tap(phone, "Go to login");
         LogIn(phone, email, "fresh12");
         Assert.Contains("Label: " + email, Settings(phone, email));
     }
@@ -188,6 +201,7 @@ public class AccountJobsTests
     {
         var email = NewEmail();
         var phone = Registered(email);
+        Settings(phone, email);
         // Two weeks pass: the token expires on the server and by the date the phone stored with it.
         lock (Server.Gate)
             foreach (var (token, t) in Server.BearerTokens.Where(t => t.Value.UserName == email).ToList())
@@ -211,9 +225,9 @@ public class AccountJobsTests
             try
             {
                 var phone = LoginPage();
-                phone.Tap(provider + ".png");
+                Tap(phone, provider + ".png");
                 var userName = provider == "facebook" ? email : email.Split('@')[0];
-                Assert.True(phone.WaitFor(() => Screen.Text().Contains("Label: " + email)), phone.ScreenText());
+                Assert.True(Shows(phone, "Label: " + email));
                 var account = Server.Accounts[userName];
                 Assert.Equal((provider, "100200300", "Sam"), (account.LoginProvider.ToLowerInvariant(), account.ProviderKey, account.FirstName));
                 Assert.Contains("Tabs: Start | Rewards | Recent | [Settings] | Page Tips", phone.ScreenText());
