@@ -9,7 +9,6 @@ namespace SocialSignIn
 {
     public sealed class SignedInUser
     {
-        public string Provider { get; set; }
         public string Key { get; set; }
         public string UserName { get; set; }
         public string FirstName { get; set; }
@@ -27,7 +26,7 @@ namespace SocialSignIn
             var email = Env("DALNEDOR_SIGNIN_EMAIL", "sam.rivera@example.com");
             var user = new SignedInUser
             {
-                Provider = provider, Key = Env("DALNEDOR_SIGNIN_KEY", "100200300"), UserName = email.Split('@')[0],
+                Key = Env("DALNEDOR_SIGNIN_KEY", "100200300"), UserName = email.Split('@')[0],
                 FirstName = name[0], LastName = name.Length > 1 ? name[1] : "", Email = email,
             };
             var done = new TaskCompletionSource<SignedInUser>();
