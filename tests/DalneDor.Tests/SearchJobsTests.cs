@@ -90,4 +90,38 @@ public class SearchJobsTests
         Assert.Equal(2, first.Count); // Chicago and Los Angeles; Houston is not within 50 miles
         Assert.Empty(phone.Crashes);
     }
+
+    [Fact]
+    public void RecentTabChipSearchesAgainAndClearHistoryEmptiesItOnTheServerToo()
+    {
+        var phone = Start();
+        phone.Type(Box, "Lakeside");
+        TapRow(phone, "Lakeside Arena");
+        Wait(phone, "- Local Events");
+        phone.Back();
+        phone.Tap("Recent");
+        Wait(phone, "Label: Lakeside Arena (tap)");
+        phone.Tap("Lakeside Arena");
+        var rows = Rows(Wait(phone, "- Local Events"));
+        Assert.Equal(3, rows.Count);
+        Assert.All(rows, r => Assert.Contains("| Lakeside Arena | ", r));
+        phone.Back();
+        Assert.True(phone.WaitFor(() => Server.SearchHistory.ContainsKey(phone.DeviceId)));
+
+        var email = $"s{Guid.NewGuid():N}@example.com"; // Clear history shows when logged in
+        lock (Server.Gate) { var a = new Account { UserName = email, Email = email, FirstName = "Sam" }; a.SetPassword("Secret#123"); Server.Accounts[email] = a; }
+        phone.Tap("Settings");
+        phone.Tap("Go to Login");
+        phone.Type("Email", email);
+        phone.Type("Password", "Secret#123");
+        phone.Tap("Login");
+        Wait(phone, "Tabs: [Start]");
+        phone.Tap("Settings");
+        Wait(phone, "Clear history");
+        phone.Tap("Clear history"); // the question is answered Yes
+        Assert.Contains(phone.AlertLog, a => a.Contains("Do you want to clear recent search history?"));
+        Assert.True(phone.WaitFor(() => !Server.SearchHistory.ContainsKey(phone.DeviceId)));
+        phone.Tap("Recent");
+        Assert.DoesNotContain("Lakeside Arena", Wait(phone, "== RecentlyViewEvents"));
+    }
 }

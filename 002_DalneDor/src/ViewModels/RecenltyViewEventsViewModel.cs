@@ -65,7 +65,7 @@ namespace DalneDor.ViewModels
                         }
 
                         // No state name means local-only results; with a state, the state clause
-                        // is appended after any venue filter with a leading space.
+                        // is appended after any venue filter and "and", with a leading space.
                         if (item.StateName == string.Empty)
                         {
                             App.LocalEvents = true;
@@ -76,7 +76,7 @@ namespace DalneDor.ViewModels
                         {
                             App.LocalEvents = true;
                             App.NationalEvents = true;
-                            homePageResult.Filter = eventType + string.Format(" stateProvince/text/name eq '{0}'", item.StateName);
+                            homePageResult.Filter = (eventType.Length > 0 ? eventType + " and" : eventType) + string.Format(" stateProvince/text/name eq '{0}'", item.StateName);
                         }
                         var homeInfoModel = new HomeInfo
                         {
