@@ -46,6 +46,7 @@ public class SearchJobsTests
         Assert.DoesNotContain("== HomePage", phone.ScreenText());
 
         phone.Type(Box, "Harbor");
+        Wait(phone, "- Harbor Lights"); // suggested
         phone.Submit(Box);
         var screen = Wait(phone, "- National Events");
         var local = screen[screen.IndexOf("- Local Events")..screen.IndexOf("- National Events")];
@@ -123,5 +124,76 @@ public class SearchJobsTests
         Assert.True(phone.WaitFor(() => !Server.SearchHistory.ContainsKey(phone.DeviceId)));
         phone.Tap("Recent");
         Assert.DoesNotContain("Lakeside Arena", Wait(phone, "== RecentlyViewEvents"));
+    }
+
+    [Fact]
+    public void CategoryTileAndCategoryTabsListOnlyThatCategory()
+    {
+        var phone = Start();
+        phone.Tap("sports");
+        var rows = Rows(Wait(phone, "- Local Events"));
+        Assert.Equal(["Round Rock Ballpark", "Lakeside Arena"], rows.Select(r => r.Split(" | ")[4])); // sports within 50 miles
+        phone.Tap("CONCERTS");
+        Wait(phone, "Maria Delgado");
+        var names = Rows(phone.ScreenText()).Select(r => r.Split(" | ")[3]).ToList();
+        Assert.Equal(Catalog.Events.Where(e => e.CategoryPath.StartsWith(".1859.1986.") && e.Venue.City.StateAbbr == "TX").OrderBy(e => e.Date).Select(e => e.Name), names);
+    }
+
+    [Fact]
+    public void DevicePositionSelectsItsStateOnceAndAnotherStateChangesTheResults()
+    {
+        var phone = Start();
+        Assert.True(phone.WaitFor(() => Server.Locations.ContainsKey(phone.DeviceId)));
+        var sent = Server.Locations[phone.DeviceId];
+        Assert.Equal("TX", sent.StateName);
+        phone.Type(Box, "Harbor");
+        Wait(phone, "- Harbor Lights"); // suggested
+        phone.Submit(Box);
+        Assert.Contains("Lakeside Arena", Rows(Wait(phone, "- Local Events"))[0]);
+        phone.Back();
+
+        phone.Pick("Select Location", "California");
+        phone.Type(Box, "Harbor");
+        Wait(phone, "- Harbor Lights"); // suggested
+        phone.Submit(Box);
+        var screen = Wait(phone, "- National Events");
+        Assert.Contains("| Sunset Bowl | ", Rows(screen[..screen.IndexOf("- National Events")]).Single());
+        phone.Stop();
+        phone.Launch();
+        Wait(phone, "(Select Location): Texas");
+        Assert.Same(sent, Server.Locations[phone.DeviceId]); // not sent again
+    }
+
+    [Fact]
+    public void AdvancedFilterListsOnlyEventsWithinStateCategoryPriceAndDates()
+    {
+        var phone = Start();
+        phone.Type(Box, "Harbor");
+        Wait(phone, "- Harbor Lights"); // suggested
+        phone.Submit(Box);
+        Wait(phone, "- National Events");
+        phone.Back();
+        phone.Tap("All Dates");
+        phone.Pick("-- select state --", "Texas");
+        phone.Pick("-- select category --", "Concerts");
+        phone.Type("$0", "30");
+        phone.Type("$20", "60");
+        phone.PickDate(0, new DateTime(2027, 4, 1));
+        phone.PickDate(1, new DateTime(2027, 6, 30));
+        phone.Tap("APPLY FILTER");
+        var screen = Wait(phone, "- Local Events");
+        Assert.DoesNotContain("National Events", screen);
+        Assert.Equal(["Harbor Lights - Neon Nights Tour", "The Velvet Sparrows Live"], Rows(screen).Select(r => r.Split(" | ")[3]));
+    }
+
+    [Fact]
+    public void SearchWithNoResultsShowsNoListingFoundWithTheHelpline()
+    {
+        var phone = Start();
+        phone.Type(Box, "Zydeco");
+        phone.Submit(Box);
+        var screen = Wait(phone, "No listing found");
+        Assert.Contains("Label: (555) 010-0100 (tap)", screen);
+        Assert.Empty(Rows(screen));
     }
 }

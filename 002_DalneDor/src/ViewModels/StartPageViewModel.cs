@@ -180,7 +180,7 @@ namespace DalneDor.ViewModels
                 {
                     LatLog = addrres.Latitude + "," + addrres.Longitude,
                     StateName = Settings.StateName,
-                    DeviceId = Settings.DeviceId
+                    DeviceId = Settings.DeviceId ?? DependencyService.Get<DependencyInjection.IDevice>().GetIdentifier() // the token callback may not have set it yet
                 };
 
                 var accountManager = new AccountManager();
@@ -1063,6 +1063,7 @@ namespace DalneDor.ViewModels
                     };
 
                     App.LocalEvents = true;
+                    App.NationalEvents = false;
                     await Application.Current.MainPage.Navigation.PushAsync(new HomePage(searchTearms, homeInfo));
 
                 }

@@ -183,6 +183,13 @@ namespace Android.Host
             Pump();
         }
 
+        /// <summary>Sets the date picker with that number on screen to <paramref name="date"/>.</summary>
+        public void PickDate(int index, DateTime date)
+        {
+            MainLoop.Invoke(() => ((DatePicker)FindNumbered("DatePicker", index.ToString()).Element).Date = date);
+            Pump();
+        }
+
         /// <summary>Flips the switch with that number on screen.</summary>
         public void Toggle(int index)
         {

@@ -165,6 +165,10 @@ namespace Android.Host
         {
             foreach (var x in new[] { e }.Concat(Ancestors(e)))
             {
+                // A view laid over this one in the same grid cell (drawn later, so on top) takes the tap.
+                if (x is View xv && xv.Parent is Grid grid && grid.Children.Skip(grid.Children.IndexOf(xv) + 1).LastOrDefault(c => c.IsVisible
+                    && Grid.GetRow(c) == Grid.GetRow(xv) && Grid.GetColumn(c) == Grid.GetColumn(xv) && c.GestureRecognizers.OfType<TapGestureRecognizer>().Any()) is View over)
+                    return () => over.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(over);
                 if (x is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer g)
                     return () => g.SendTapped(v);
                 if (x is Cell c && rows.TryGetValue(c, out var row))
