@@ -196,4 +196,52 @@ public class SearchJobsTests
         Assert.Contains("Label: (555) 010-0100 (tap)", screen);
         Assert.Empty(Rows(screen));
     }
+
+    [Fact]
+    public void DiscountTicketsListsTheDiscountListAndOpensTheTappedEvent()
+    {
+        var phone = Start();
+        phone.Tap("Discount Tickets");
+        var screen = Wait(phone, "- Sat, Mar 6 | 7:00 PM | Midnight on Main Street | Broadway Lantern Theatre | $150.00 | $119.00 | 21% off");
+        Assert.Equal(Catalog.Discounts.Count, Rows(screen).Count);
+        phone.Tap("Midnight on Main Street");
+        screen = Wait(phone, "[Midnight on Main Street: seat map]");
+        Assert.Contains("== MapUrlPage", screen);
+        Assert.Contains($"WebView: {TicketAppResource.MapUrlPath}/5201/2?deviceId={phone.DeviceId}", screen);
+    }
+
+    [Fact]
+    public void TappedEventOpensItsSeatMapForTwoTicketsAndLogsTheAnalyticsEvent()
+    {
+        var phone = Start();
+        phone.Type(Box, "Velvet");
+        TapRow(phone, "The Velvet Sparrows");
+        Wait(phone, "- National Events");
+        phone.Tap("Bay Pavilion");
+        var screen = Wait(phone, "[The Velvet Sparrows Live: seat map]");
+        Assert.Contains($"WebView: {TicketAppResource.MapUrlPath}/5107/2?", screen);
+        Assert.DoesNotContain("(busy)", screen);
+        Assert.Contains(phone.AnalyticsEvents, e => e.Name == "view_item_list" && e.Parameters["item_id"] == "5107");
+        Assert.Empty(phone.Crashes);
+    }
+
+    [Fact]
+    public void StoppingTheAppAfterNewSearchesSendsTheSearchHistory()
+    {
+        var phone = Start();
+        phone.Type(Box, "Harbor");
+        TapRow(phone, "Harbor Lights");
+        Wait(phone, "- National Events");
+        const string homeBox = "Artist, Team,  Venue or City"; // the results page's search box
+        phone.Type(homeBox, "");
+        phone.Type(homeBox, "Velvet");
+        TapRow(phone, "The Velvet Sparrows");
+        Wait(phone, "| Bay Pavilion |");
+        string[] Sent() { lock (Server.Gate) return Server.SearchHistory.GetValueOrDefault(phone.DeviceId)?.Select(h => h.EventName).ToArray() ?? []; }
+        Assert.DoesNotContain("The Velvet Sparrows", Sent());
+
+        phone.Stop();
+        Assert.True(phone.WaitFor(() => Sent().Length == 2));
+        Assert.Equal(["Harbor Lights", "The Velvet Sparrows"], Sent().Order());
+    }
 }

@@ -147,10 +147,40 @@ namespace Android.Host
             {
                 if (rendered.TryGetValue(element, out _)) continue;
                 rendered.Add(element, null);
+                if (element is WebView web) Browse(web);
                 var type = Registrar.Registered.GetHandlerType(element.GetType());
                 if (type != null && typeof(IRenderer).IsAssignableFrom(type))
                     ((IRenderer)Activator.CreateInstance(type, activity)).SetElement(element);
             }
+        }
+
+        static readonly HttpClient browser = new HttpClient();
+        static readonly ConditionalWeakTable<WebView, string> titles = new ConditionalWeakTable<WebView, string>();
+
+        /// <summary>The title of the page a WebView shows (null until loaded or when it failed).</summary>
+        public static string PageTitle(WebView web) => titles.TryGetValue(web, out var t) ? t : null;
+
+        // A WebView loads its address as Android's does (over HTTP), then reports Navigated.
+        static void Browse(WebView web)
+        {
+            void Load()
+            {
+                if (!(web.Source is UrlWebViewSource source) || string.IsNullOrEmpty(source.Url)) return;
+                var url = source.Url;
+                Task.Run(async () =>
+                {
+                    string title = null;
+                    try { title = System.Text.RegularExpressions.Regex.Match(await browser.GetStringAsync(url), "<title>(.*?)</title>").Groups[1].Value; } catch (Exception) { }
+                    MainLoop.Post(() =>
+                    {
+                        titles.AddOrUpdate(web, title);
+                        ((IWebViewController)web).SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, web.Source, url,
+                            title != null ? WebNavigationResult.Success : WebNavigationResult.Failure));
+                    });
+                });
+            }
+            web.PropertyChanged += (_, e) => { if (e.PropertyName == WebView.SourceProperty.PropertyName) Load(); };
+            Load();
         }
 
         sealed class SystemResources : ISystemResourcesProvider

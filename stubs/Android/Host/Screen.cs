@@ -143,7 +143,7 @@ namespace Android.Host
                     add("busy", "(busy)", null, ai, page, null, false);
                     break;
                 case WebView w:
-                    add("web", $"WebView: {(w.Source as UrlWebViewSource)?.Url}", null, w, page, null, false);
+                    add("web", $"WebView: {(w.Source as UrlWebViewSource)?.Url}{(FormsPlatform.PageTitle(w) is string title ? $" [{title}]" : "")}", null, w, page, null, false);
                     break;
                 case TextCell tc:
                     add("item", $"- {tc.Text}{(string.IsNullOrEmpty(tc.Detail) ? "" : " / " + tc.Detail)}", tc.Text, tc, page, TapOf(tc), false);
