@@ -8,7 +8,7 @@ namespace DalneDor.Tests;
 [Collection("App")]
 public class SearchJobsTests
 {
-    const string Box = "Artist, Team, Venue or City";
+    const string Box = "Artist, Team, Venue or City", HomeBox = "Artist, Team,  Venue or City"; // Start's, the results page's
 
     /// <summary>A fresh install on the Start tab once the device's position selected its state (Texas) and the
     /// new device's referral popup was cancelled.</summary>
@@ -173,7 +173,7 @@ public class SearchJobsTests
         phone.Submit(Box);
         Wait(phone, "- National Events");
         phone.Back();
-        phone.Tap("All Dates");
+        phone.Tap("All Dates"); // on the Start tab
         phone.Pick("-- select state --", "Texas");
         phone.Pick("-- select category --", "Concerts");
         phone.Type("$0", "30");
@@ -184,6 +184,42 @@ public class SearchJobsTests
         var screen = Wait(phone, "- Local Events");
         Assert.DoesNotContain("National Events", screen);
         Assert.Equal(["Harbor Lights - Neon Nights Tour", "The Velvet Sparrows Live"], Rows(screen).Select(r => r.Split(" | ")[3]));
+
+        phone.Type(HomeBox, "Harbor"); // a new search, then the results page's own filter
+        phone.Submit(HomeBox);
+        Wait(phone, "- National Events");
+        phone.Tap("Filter Results");
+        phone.Pick("-- select category --", "Sports");
+        phone.Type("$0", "10");
+        phone.Type("$20", "60");
+        phone.PickDate(0, new DateTime(2027, 4, 1));
+        phone.PickDate(1, new DateTime(2027, 6, 30));
+        phone.Tap("APPLY FILTER");
+        screen = Wait(phone, "Round Rock Ballpark");
+        Assert.Equal(["Bayou City Stadium", "Round Rock Ballpark"], Rows(screen).Select(r => r.Split(" | ")[4]));
+    }
+
+    [Fact]
+    public void AdvancedFilterWithoutAStateListsOnlyEventsWithinTheDates()
+    {
+        Environment.SetEnvironmentVariable("DALNEDOR_POSITION", "48.8566,2.3522,Ile-de-France"); // no US state
+        try
+        {
+            var phone = Install.Start();
+            Assert.True(phone.WaitFor(() => DalneDor.Helpers.Settings.IsDeviceRegister));
+            phone.Pump();
+            if (phone.ScreenText().Contains("== ReferalCodePopUp")) phone.Tap("Cancel");
+            phone.Type(Box, "Circus");
+            phone.Submit(Box);
+            Wait(phone, "| Bayou City Stadium |");
+            phone.Tap("Filter Results");
+            phone.PickDate(0, new DateTime(2027, 4, 1));
+            phone.PickDate(1, new DateTime(2027, 4, 30));
+            phone.Tap("APPLY FILTER");
+            var rows = Rows(Wait(phone, "| Windy City Theatre |"));
+            Assert.Equal(Catalog.Events.Count(e => e.Date >= new DateTime(2027, 4, 1) && e.Date <= new DateTime(2027, 4, 30)), rows.Count);
+        }
+        finally { Environment.SetEnvironmentVariable("DALNEDOR_POSITION", null); }
     }
 
     [Fact]
@@ -232,16 +268,15 @@ public class SearchJobsTests
         phone.Type(Box, "Harbor");
         TapRow(phone, "Harbor Lights");
         Wait(phone, "- National Events");
-        const string homeBox = "Artist, Team,  Venue or City"; // the results page's search box
-        phone.Type(homeBox, "");
-        phone.Type(homeBox, "Velvet");
-        TapRow(phone, "The Velvet Sparrows");
-        Wait(phone, "| Bay Pavilion |");
+        phone.Type(HomeBox, "");
+        phone.Type(HomeBox, "Lakeside");
+        TapRow(phone, "Lakeside Arena");
+        Assert.Equal(3, Rows(Wait(phone, "| Dino Discovery Live |")).Count); // that venue's events
         string[] Sent() { lock (Server.Gate) return Server.SearchHistory.GetValueOrDefault(phone.DeviceId)?.Select(h => h.EventName).ToArray() ?? []; }
-        Assert.DoesNotContain("The Velvet Sparrows", Sent());
+        Assert.DoesNotContain("Lakeside Arena", Sent());
 
         phone.Stop();
         Assert.True(phone.WaitFor(() => Sent().Length == 2));
-        Assert.Equal(["Harbor Lights", "The Velvet Sparrows"], Sent().Order());
+        Assert.Equal(["Harbor Lights", "Lakeside Arena"], Sent().Order());
     }
 }

@@ -601,10 +601,9 @@ namespace DalneDor.ViewModels
                     App.LocalEvents = true;
                     App.NationalEvents = true;
                     stateName = this.SelectedState.StateProvinceLongDesc;
-                    // q_value and the state clause are joined by only a space. For a venue this
-                    // gives "venue/id eq 7 stateProvince/text/name eq 'X'" with no "and". For a
-                    // performer, q_value is empty and the filter starts with a space.
-                    paramterInfo.Filter = q_value + string.Format(" stateProvince/text/name eq '{0}'", this.SelectedState.StateProvinceLongDesc);
+                    // For a venue this gives "venue/id eq 7 and stateProvince/text/name eq 'X'".
+                    // For a performer, q_value is empty and the filter starts with a space.
+                    paramterInfo.Filter = (q_value.Length > 0 ? q_value + " and" : q_value) + string.Format(" stateProvince/text/name eq '{0}'", this.SelectedState.StateProvinceLongDesc);
 
                 }
                 else
@@ -1055,10 +1054,8 @@ namespace DalneDor.ViewModels
                         }
                         else
                         {
-                            // With no state, the leading " and " has to go. Replace removes every
-                            // "and", so the result is " date/datetime ge X  date/datetime le Y"
-                            // with no "and" between the two clauses.
-                            paramterInfo.Filter = dateParameter.Replace("and", string.Empty);
+                            // With no state, the leading " and" has to go.
+                            paramterInfo.Filter = dateParameter.Substring(" and".Length);
                         }
                         if (SelectedCategory != null)
                         {
@@ -1076,6 +1073,7 @@ namespace DalneDor.ViewModels
                             }
                         }
                         this.OpenAdvanceFilter(false);
+                        App.NationalEvents = false;
                         await SetParameterInfo(paramterInfo);
                        
                     }
