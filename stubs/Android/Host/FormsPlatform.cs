@@ -51,6 +51,7 @@ namespace Android.Host
         static Activity activity;
         static readonly HashSet<Page> shown = new HashSet<Page>();
         static readonly ConditionalWeakTable<Element, object> rendered = new ConditionalWeakTable<Element, object>();
+        static readonly ConditionalWeakTable<NavigationPage, object> navigations = new ConditionalWeakTable<NavigationPage, object>();
 
         /// <summary>Alerts on screen now, oldest first.</summary>
         public static List<Alert> Alerts { get; } = new List<Alert>();
@@ -140,6 +141,8 @@ namespace Android.Host
             }
             foreach (var page in pages)
             {
+                // As Android's navigation renderer, a pushed page shows (appears) at once, within PushAsync.
+                if (page is NavigationPage nav && navigations.TryAdd(nav, null)) ((INavigationPageController)nav).PushRequested += (_, __) => Render();
                 if (!page.IsPlatformEnabled) page.IsPlatformEnabled = true;
                 if (shown.Add(page)) page.SendAppearing();
             }
