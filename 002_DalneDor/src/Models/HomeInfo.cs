@@ -20,9 +20,9 @@ namespace DalneDor.Models
 
         public string Q { get; set; }
 
-        public DateTime StartDate { get; set; }
+        public DateTime StartDate { get; set; } = DateTime.Today;
 
-        public DateTime EndDate { get; set; }
+        public DateTime EndDate { get; set; } = DateTime.Today.AddDays(30);
 
         public string MaxPriceRange { get; set; }
 
