@@ -10,17 +10,19 @@ public class SearchJobsTests
 {
     const string Box = "Artist, Team, Venue or City", HomeBox = "Artist, Team,  Venue or City"; // Start's, the results page's
 
-    /// <summary>A fresh install on the Start tab once the device's position selected its state (Texas) and the
-    /// new device's referral popup was cancelled.</summary>
-    static Phone Start()
+    /// <summary>A fresh install on the Start tab once the device's position selected its state (by default Austin:
+    /// Texas) and the new device's referral popup was cancelled.</summary>
+    static Phone Start(string state = "Texas")
     {
         var phone = Install.Start();
-        Wait(phone, "(Select Location): Texas");
+        Wait(phone, $"(Select Location): {state} [");
         Assert.True(phone.WaitFor(() => DalneDor.Helpers.Settings.IsDeviceRegister));
         phone.Pump();
         if (phone.ScreenText().Contains("== ReferalCodePopUp")) phone.Tap("Cancel");
         return phone;
     }
+
+    static T Locked<T>(Func<T> read) { lock (Server.Gate) return read(); }
 
     static string Wait(Phone phone, string text)
     {
@@ -34,7 +36,7 @@ public class SearchJobsTests
         phone.Tap(text);
     }
 
-    /// <summary>The event rows listed on the screen (results page rows show "| from $").</summary>
+    /// <summary>The list rows on the screen whose fields are joined by " | " (events, discount items).</summary>
     static List<string> Rows(string screen) => screen.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("- ") && l.Contains(" | ")).ToList();
 
     [Fact]
@@ -107,7 +109,7 @@ public class SearchJobsTests
         Assert.Equal(3, rows.Count);
         Assert.All(rows, r => Assert.Contains("| Lakeside Arena | ", r));
         phone.Back();
-        Assert.True(phone.WaitFor(() => Server.SearchHistory.ContainsKey(phone.DeviceId)));
+        Assert.True(phone.WaitFor(() => Locked(() => Server.SearchHistory.ContainsKey(phone.DeviceId))));
 
         var email = $"s{Guid.NewGuid():N}@example.com"; // Clear history shows when logged in
         lock (Server.Gate) { var a = new Account { UserName = email, Email = email, FirstName = "Sam" }; a.SetPassword("Secret#123"); Server.Accounts[email] = a; }
@@ -121,7 +123,7 @@ public class SearchJobsTests
         Wait(phone, "Clear history");
         phone.Tap("Clear history"); // the question is answered Yes
         Assert.Contains(phone.AlertLog, a => a.Contains("Do you want to clear recent search history?"));
-        Assert.True(phone.WaitFor(() => !Server.SearchHistory.ContainsKey(phone.DeviceId)));
+        Assert.True(phone.WaitFor(() => !Locked(() => Server.SearchHistory.ContainsKey(phone.DeviceId))));
         phone.Tap("Recent");
         Assert.DoesNotContain("Lakeside Arena", Wait(phone, "== RecentlyViewEvents"));
     }
@@ -143,8 +145,8 @@ public class SearchJobsTests
     public void DevicePositionSelectsItsStateOnceAndAnotherStateChangesTheResults()
     {
         var phone = Start();
-        Assert.True(phone.WaitFor(() => Server.Locations.ContainsKey(phone.DeviceId)));
-        var sent = Server.Locations[phone.DeviceId];
+        Assert.True(phone.WaitFor(() => Locked(() => Server.Locations.ContainsKey(phone.DeviceId))));
+        var sent = Locked(() => Server.Locations[phone.DeviceId]);
         Assert.Equal("TX", sent.StateName);
         phone.Type(Box, "Harbor");
         Wait(phone, "- Harbor Lights"); // suggested
@@ -161,7 +163,7 @@ public class SearchJobsTests
         phone.Stop();
         phone.Launch();
         Wait(phone, "(Select Location): Texas");
-        Assert.Same(sent, Server.Locations[phone.DeviceId]); // not sent again
+        Assert.Same(sent, Locked(() => Server.Locations[phone.DeviceId])); // not sent again
     }
 
     [Fact]
@@ -205,10 +207,7 @@ public class SearchJobsTests
         Environment.SetEnvironmentVariable("DALNEDOR_POSITION", "48.8566,2.3522,Ile-de-France"); // no US state
         try
         {
-            var phone = Install.Start();
-            Assert.True(phone.WaitFor(() => DalneDor.Helpers.Settings.IsDeviceRegister));
-            phone.Pump();
-            if (phone.ScreenText().Contains("== ReferalCodePopUp")) phone.Tap("Cancel");
+            var phone = Start(state: "");
             phone.Type(Box, "Circus");
             phone.Submit(Box);
             Wait(phone, "| Bayou City Stadium |");
@@ -272,7 +271,7 @@ public class SearchJobsTests
         phone.Type(HomeBox, "Lakeside");
         TapRow(phone, "Lakeside Arena");
         Assert.Equal(3, Rows(Wait(phone, "| Dino Discovery Live |")).Count); // that venue's events
-        string[] Sent() { lock (Server.Gate) return Server.SearchHistory.GetValueOrDefault(phone.DeviceId)?.Select(h => h.EventName).ToArray() ?? []; }
+        string[] Sent() => Locked(() => Server.SearchHistory.GetValueOrDefault(phone.DeviceId)?.Select(h => h.EventName).ToArray() ?? []);
         Assert.DoesNotContain("Lakeside Arena", Sent());
 
         phone.Stop();
