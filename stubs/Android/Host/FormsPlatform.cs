@@ -51,6 +51,7 @@ namespace Android.Host
         static Activity activity;
         static readonly HashSet<Page> shown = new HashSet<Page>();
         static readonly ConditionalWeakTable<Element, object> rendered = new ConditionalWeakTable<Element, object>();
+        static readonly ConditionalWeakTable<NavigationPage, object> navigations = new ConditionalWeakTable<NavigationPage, object>();
 
         /// <summary>Alerts on screen now, oldest first.</summary>
         public static List<Alert> Alerts { get; } = new List<Alert>();
@@ -140,6 +141,8 @@ namespace Android.Host
             }
             foreach (var page in pages)
             {
+                // As Android's navigation renderer, a pushed page shows (appears) at once, within PushAsync.
+                if (page is NavigationPage nav && navigations.TryAdd(nav, null)) ((INavigationPageController)nav).PushRequested += (_, __) => Render();
                 if (!page.IsPlatformEnabled) page.IsPlatformEnabled = true;
                 if (shown.Add(page)) page.SendAppearing();
             }
@@ -147,10 +150,40 @@ namespace Android.Host
             {
                 if (rendered.TryGetValue(element, out _)) continue;
                 rendered.Add(element, null);
+                if (element is WebView web) Browse(web);
                 var type = Registrar.Registered.GetHandlerType(element.GetType());
                 if (type != null && typeof(IRenderer).IsAssignableFrom(type))
                     ((IRenderer)Activator.CreateInstance(type, activity)).SetElement(element);
             }
+        }
+
+        static readonly HttpClient browser = new HttpClient();
+        static readonly ConditionalWeakTable<WebView, string> titles = new ConditionalWeakTable<WebView, string>();
+
+        /// <summary>The title of the page a WebView shows (null until loaded or when it failed).</summary>
+        public static string PageTitle(WebView web) => titles.TryGetValue(web, out var t) ? t : null;
+
+        // A WebView loads its address as Android's does (over HTTP), then reports Navigated.
+        static void Browse(WebView web)
+        {
+            void Load()
+            {
+                if (!(web.Source is UrlWebViewSource source) || string.IsNullOrEmpty(source.Url)) return;
+                var url = source.Url;
+                Task.Run(async () =>
+                {
+                    string title = null;
+                    try { title = System.Text.RegularExpressions.Regex.Match(await browser.GetStringAsync(url), "<title>(.*?)</title>").Groups[1].Value; } catch (Exception) { }
+                    MainLoop.Post(() =>
+                    {
+                        titles.AddOrUpdate(web, title);
+                        ((IWebViewController)web).SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, web.Source, url,
+                            title != null ? WebNavigationResult.Success : WebNavigationResult.Failure));
+                    });
+                });
+            }
+            web.PropertyChanged += (_, e) => { if (e.PropertyName == WebView.SourceProperty.PropertyName) Load(); };
+            Load();
         }
 
         sealed class SystemResources : ISystemResourcesProvider

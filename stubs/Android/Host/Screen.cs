@@ -143,7 +143,7 @@ namespace Android.Host
                     add("busy", "(busy)", null, ai, page, null, false);
                     break;
                 case WebView w:
-                    add("web", $"WebView: {(w.Source as UrlWebViewSource)?.Url ?? HtmlTitle(w.Source as HtmlWebViewSource)}", null, w, page, null, false);
+                    add("web", $"WebView: {(w.Source as UrlWebViewSource)?.Url ?? HtmlTitle(w.Source as HtmlWebViewSource)}{(FormsPlatform.PageTitle(w) is string title ? $" [{title}]" : "")}", null, w, page, null, false);
                     break;
                 case TextCell tc:
                     add("item", $"- {tc.Text}{(string.IsNullOrEmpty(tc.Detail) ? "" : " / " + tc.Detail)}", tc.Text, tc, page, TapOf(tc), false);
@@ -165,6 +165,10 @@ namespace Android.Host
         {
             foreach (var x in new[] { e }.Concat(Ancestors(e)))
             {
+                // A view laid over this one in the same grid cell (drawn later, so on top) takes the tap.
+                if (x is View xv && xv.Parent is Grid grid && grid.Children.Skip(grid.Children.IndexOf(xv) + 1).LastOrDefault(c => c.IsVisible
+                    && Grid.GetRow(c) == Grid.GetRow(xv) && Grid.GetColumn(c) == Grid.GetColumn(xv) && c.GestureRecognizers.OfType<TapGestureRecognizer>().Any()) is View over)
+                    return () => over.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(over);
                 if (x is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer g)
                     return () => g.SendTapped(v);
                 if (x is Cell c && rows.TryGetValue(c, out var row))
