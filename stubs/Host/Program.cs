@@ -21,7 +21,7 @@ void Show(string text)
     seenLog = phone.AlertLog.Count; seenCrashes = phone.Crashes.Count;
 }
 Show(phone.ScreenText());
-Console.WriteLine("Commands: tap TEXT | type ENTRY TEXT | submit ENTRY | pick PICKER OPTION | toggle N | back | stop | resume | launch |"
+Console.WriteLine("Commands: tap TEXT | type ENTRY TEXT | submit ENTRY | pick PICKER OPTION | toggle N | date N YYYY-MM-DD | back | stop | resume | launch |"
     + " fcm key=value ... | alarm [all] | notifications | notify N | alerts | started | screen | quit  (quote names with spaces)");
 
 for (string line; (line = Console.ReadLine()) != null;)
@@ -39,6 +39,7 @@ for (string line; (line = Console.ReadLine()) != null;)
             case "submit": phone.Submit(rest(1)); break;
             case "pick": phone.Pick(words[1], rest(2)); break;
             case "toggle": phone.Toggle(int.Parse(words[1])); break;
+            case "date": phone.PickDate(int.Parse(words[1]), DateTime.Parse(words[2])); break;
             case "back": phone.Back(); break;
             case "stop": phone.Stop(); break;
             case "resume": phone.Resume(); break;
