@@ -9,8 +9,6 @@ namespace Xamarin.Essentials
     public static class Preferences
     {
         public static void Set(string key, string value) => CrossSettings.Current.AddOrUpdateValue(key, value);
-
-        public static string Get(string key, string defaultValue) => CrossSettings.Current.GetValueOrDefault(key, defaultValue);
     }
 
     public enum DeviceType { Unknown, Physical, Virtual }

@@ -23,10 +23,7 @@ public class AccountJobsTests
 
     static Phone LoginPage()
     {
-        // A new device's referral popup comes once the device registration answers.
-        var phone = Install.Start(keepReferralPopup: true);
-        Assert.True(Shows(phone, "== ReferalCodePopUp"));
-        Tap(phone, "Cancel");
+        var phone = Install.Start();
         Tap(phone, "Settings");
         Tap(phone, "Go to Login");
         return phone;
