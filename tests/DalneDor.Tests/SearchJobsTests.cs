@@ -30,9 +30,10 @@ public class SearchJobsTests
         return phone.ScreenText();
     }
 
+    /// <summary>Taps the row that shows exactly <paramref name="text"/> once it is listed.</summary>
     static void TapRow(Phone phone, string text)
     {
-        Wait(phone, "- " + text);
+        Assert.True(phone.WaitFor(() => phone.ScreenText().Split('\n').Any(l => l.Trim() == "- " + text)), phone.ScreenText());
         phone.Tap(text);
     }
 
@@ -76,6 +77,16 @@ public class SearchJobsTests
         TapRow(phone, "The Velvet Sparrows");
         rows = Rows(Wait(phone, "- National Events"));
         Assert.Equal(["Congress Avenue Theatre", "Bay Pavilion", "Broadway Lantern Theatre"], rows.Select(r => r.Split(" | ")[4]));
+
+        phone.Type(HomeBox, ""); // on the results page, the same suggestion in another state
+        phone.Type(HomeBox, "velvet");
+        TapRow(phone, "The Velvet Sparrows");
+        Wait(phone, "- National Events");
+        phone.Pick("Select Location", "California");
+        phone.Type(HomeBox, "velvet");
+        TapRow(phone, "The Velvet Sparrows");
+        var screen = Wait(phone, "- National Events");
+        Assert.Contains("| Bay Pavilion | ", Rows(screen[..screen.IndexOf("- National Events")]).Single());
     }
 
     [Fact]
@@ -139,6 +150,14 @@ public class SearchJobsTests
         Wait(phone, "Maria Delgado");
         var names = Rows(phone.ScreenText()).Select(r => r.Split(" | ")[3]).ToList();
         Assert.Equal(Catalog.Events.Where(e => e.CategoryPath.StartsWith(".1859.1986.") && e.Venue.City.StateAbbr == "TX").OrderBy(e => e.Date).Select(e => e.Name), names);
+
+        phone.Type(HomeBox, "Harbor"); // a tab after a text search lists only its category too
+        phone.Submit(HomeBox);
+        Wait(phone, "- National Events");
+        phone.Tap("SPORTS");
+        Wait(phone, "Round Rock Ballpark");
+        Assert.Equal(Catalog.Events.Count(e => e.CategoryPath.StartsWith(".1859.1988.") && e.Venue.City.StateAbbr == "TX"), Rows(phone.ScreenText()).Count);
+        Assert.DoesNotContain("National Events", phone.ScreenText());
     }
 
     [Fact]
@@ -152,6 +171,10 @@ public class SearchJobsTests
         Wait(phone, "- Harbor Lights"); // suggested
         phone.Submit(Box);
         Assert.Contains("Lakeside Arena", Rows(Wait(phone, "- Local Events"))[0]);
+        phone.Pick("Select Location", "California"); // the results page's picker
+        phone.Type(HomeBox, "Neon Nights");
+        phone.Submit(HomeBox);
+        Assert.True(phone.WaitFor(() => Rows(phone.ScreenText()).FirstOrDefault()?.Contains("| Sunset Bowl | ") == true), phone.ScreenText());
         phone.Back();
 
         phone.Pick("Select Location", "California");
@@ -181,7 +204,7 @@ public class SearchJobsTests
         phone.Type("$0", "30");
         phone.Type("$20", "60");
         phone.PickDate(0, new DateTime(2027, 4, 1));
-        phone.PickDate(1, new DateTime(2027, 6, 30));
+        phone.PickDate(1, new DateTime(2027, 6, 5)); // the 8 PM show that day is included
         phone.Tap("APPLY FILTER");
         var screen = Wait(phone, "- Local Events");
         Assert.DoesNotContain("National Events", screen);
@@ -202,21 +225,24 @@ public class SearchJobsTests
     }
 
     [Fact]
-    public void AdvancedFilterWithoutAStateListsOnlyEventsWithinTheDates()
+    public void AdvancedFilterWithoutAStateListsOnlyEventsWithinTheCategoryAndDates()
     {
         Environment.SetEnvironmentVariable("DALNEDOR_POSITION", "48.8566,2.3522,Ile-de-France"); // no US state
         try
         {
             var phone = Start(state: "");
-            phone.Type(Box, "Circus");
-            phone.Submit(Box);
-            Wait(phone, "| Bayou City Stadium |");
-            phone.Tap("Filter Results");
-            phone.PickDate(0, new DateTime(2027, 4, 1));
-            phone.PickDate(1, new DateTime(2027, 4, 30));
+            phone.Tap("All Dates"); // on the Start tab
+            phone.Pick("-- select category --", "Sports");
+            phone.PickDate(0, new DateTime(2027, 3, 1));
+            phone.PickDate(1, new DateTime(2027, 3, 31));
             phone.Tap("APPLY FILTER");
-            var rows = Rows(Wait(phone, "| Windy City Theatre |"));
-            Assert.Equal(Catalog.Events.Count(e => e.Date >= new DateTime(2027, 4, 1) && e.Date <= new DateTime(2027, 4, 30)), rows.Count);
+            Assert.Equal(["Hudson Garden"], Rows(Wait(phone, "| Hudson Garden |")).Select(r => r.Split(" | ")[4]));
+
+            phone.Tap("Filter Results"); // the results page's filter keeps the category
+            phone.PickDate(0, new DateTime(2027, 4, 1));
+            phone.PickDate(1, new DateTime(2027, 5, 31));
+            phone.Tap("APPLY FILTER");
+            Assert.Equal(["Bayou City Stadium"], Rows(Wait(phone, "| Bayou City Stadium |")).Select(r => r.Split(" | ")[4]));
         }
         finally { Environment.SetEnvironmentVariable("DALNEDOR_POSITION", null); }
     }

@@ -52,7 +52,7 @@ public class SupportJobsTests
         Assert.Equal("tel:5550100100", Dialled(phone));
         SearchNothing(phone);
         phone.Tap("(555) 010-0100");
-        Assert.Equal("tel:5550100123", Dialled(phone)); // the number the code dials, not the one its label shows
+        Assert.Equal("tel:5550100100", Dialled(phone)); // the number its label shows
     }
 
     [Fact]

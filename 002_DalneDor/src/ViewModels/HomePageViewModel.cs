@@ -548,9 +548,9 @@ namespace DalneDor.ViewModels
                     this.SearchTerm = value.Name;
                     this.IsAutoSuggestion = false;
                     SetTabColor(0);
-                    // The backing field changes and the change is raised only when a state is
-                    // chosen. With no state, the search still runs, but selectedName keeps its old
-                    // value.
+                    // The change is raised only when a state is chosen. Once the pick is handled
+                    // the field and the list's selection are cleared, so the same suggestion can
+                    // be picked again.
                     if (this.SelectedState!=null)
                     {
                         selectedName = value;
@@ -560,6 +560,8 @@ namespace DalneDor.ViewModels
                
                     MessagingCenter.Send(this, "UnFocusedSearhBar");
                     SetSuggestedEventParameter(value);
+                    selectedName = null;
+                    MessagingCenter.Send(this, "ClearSuggestedListItem");
 
                 }
 
@@ -699,6 +701,9 @@ namespace DalneDor.ViewModels
                         paramterInfo.Q = "*";
                         paramterInfo.PerPage = Convert.ToInt16(TicketAppResource.PerPageEvents);
                         this.OpenAdvanceFilter(false);
+                        // A tab lists only its category, so no national pass runs.
+                        App.LocalEvents = true;
+                        App.NationalEvents = false;
                         
                         // statePickerCount counts how many times SelectedState has been set. Above
                         // 1, GeoFilter is also cleared. In both branches Filter is overwritten
@@ -1044,8 +1049,8 @@ namespace DalneDor.ViewModels
                         paramterInfo.GeoFilter = string.Empty;
                         paramterInfo.CategoryFilter = string.Empty;
                         // Dates are formatted with a literal Z and are not converted to UTC, so
-                        // local times are sent as if they were UTC.
-                        var dateParameter = string.Format(" and date/datetime ge {0} and date/datetime le {1}", this.StartDate.ToString("yyyy-MM-ddTHH\\:mm\\:ssZ"), this.EndDate.ToString("yyyy-MM-ddTHH\\:mm\\:ssZ"));
+                        // local times are sent as if they were UTC. The end date is included whole.
+                        var dateParameter = string.Format(" and date/datetime ge {0} and date/datetime le {1}", this.StartDate.ToString("yyyy-MM-ddTHH\\:mm\\:ssZ"), this.EndDate.ToString("yyyy-MM-ddT23\\:59\\:59Z"));
                         this.CurrentPage = 1;
                         if (this.SelectedState != null)
                         {
@@ -1059,9 +1064,7 @@ namespace DalneDor.ViewModels
                         }
                         if (SelectedCategory != null)
                         {
-                            // CategoryId has the same "index,path" shape as the tab parameter. The
-                            // category clause is added only when a state is chosen, so with no
-                            // state the category only highlights a tab and does not filter.
+                            // CategoryId has the same "index,path" shape as the tab parameter.
                             string[] values = SelectedCategory.CategoryId.Split(',');
                             var index = Convert.ToInt32(values[0]);
                             SetTabColor(index);
@@ -1070,6 +1073,10 @@ namespace DalneDor.ViewModels
                             if (index >= 1 && SelectedState != null)
                             {
                                 paramterInfo.Filter = string.Format("stateProvince/text/name eq '{0}' and startswith(defaultCategory/path, '{1}')", this.SelectedState.StateProvinceLongDesc, values[1]) + dateParameter;
+                            }
+                            else if (index >= 1)
+                            {
+                                paramterInfo.Filter = string.Format("startswith(defaultCategory/path, '{0}')", values[1]) + dateParameter;
                             }
                         }
                         this.OpenAdvanceFilter(false);
@@ -1123,9 +1130,10 @@ namespace DalneDor.ViewModels
                         {
                             App.LocalEvents = true;
                             App.NationalEvents = true;
-                            // A geo filter remembered from the last SetParameterInfo call takes
-                            // priority over the state name.
-                            if (string.IsNullOrEmpty(this.nearMeEvents))
+                            // A geo filter remembered from the last SetParameterInfo call is the
+                            // radius taken for the state the page opened with; any other state is
+                            // searched by name.
+                            if (string.IsNullOrEmpty(this.nearMeEvents) || this.HomeInfo?.StateName != this.selectedState.StateProvinceLongDesc)
                             {
                                 paramterInfo.Filter = string.Format("stateProvince/text/name eq '{0}'", this.selectedState.StateProvinceLongDesc);
                             }
@@ -1188,7 +1196,7 @@ namespace DalneDor.ViewModels
             {
                 return new Command(() => {
                     
-              DependencyService.Get<IPhoneCall>().MakeACall("5550100123");
+              DependencyService.Get<IPhoneCall>().MakeACall("5550100100");
             });
             }
         }

@@ -1012,8 +1012,8 @@ namespace DalneDor.ViewModels
                     searchTearms.GeoFilter = string.Empty;
                     searchTearms.CategoryFilter = string.Empty;
                     // Dates are written in ISO form with a literal Z suffix, but local time is
-                    // formatted as-is and not converted to UTC.
-                    var date = string.Format(" and date/datetime ge {0} and date/datetime le {1}", StartDate.ToString("yyyy-MM-ddTHH\\:mm\\:ssZ"), EndDate.ToString("yyyy-MM-ddTHH\\:mm\\:ssZ"));
+                    // formatted as-is and not converted to UTC. The end date is included whole.
+                    var date = string.Format(" and date/datetime ge {0} and date/datetime le {1}", StartDate.ToString("yyyy-MM-ddTHH\\:mm\\:ssZ"), EndDate.ToString("yyyy-MM-ddT23\\:59\\:59Z"));
 
                     if (SelectedState != null)
                     {
@@ -1036,13 +1036,15 @@ namespace DalneDor.ViewModels
                         // throws on categoryId[1], which the catch only logs.
                         var categoryId = SelectedCategory.CategoryId.Split(',');
                         catvalue = Convert.ToInt32(categoryId[0]);
-                        // The state-and-category filter replaces the one built above and is used
-                        // only when a state is selected and the category id is 1 or more; with no
-                        // state, the category counts only in HomeInfo.CategoryValue and not in the
-                        // filter.
+                        // For a category id of 1 or more, the category filter (with the state's
+                        // clause when a state is selected) replaces the one built above.
                         if (catvalue >= 1 && SelectedState != null)
                         {
                             searchTearms.Filter = string.Format("stateProvince/text/name eq '{0}' and startswith(defaultCategory/path, '{1}')", SelectedState.StateProvinceLongDesc, categoryId[1]) + date;
+                        }
+                        else if (catvalue >= 1)
+                        {
+                            searchTearms.Filter = string.Format("startswith(defaultCategory/path, '{0}')", categoryId[1]) + date;
                         }
                     }
 
