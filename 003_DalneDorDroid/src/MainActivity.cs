@@ -212,6 +212,8 @@ namespace DalneDor.Droid
                 App.IsChatFromFreeTicket = false;
                 App.NotificationBunchId = 0;
                 App.TypeOfNotification = 0;
+                App.AutoSuggestion = null;
+                App.EventId = null;
                 DalneDor.Helpers.PushNotification push = new DalneDor.Helpers.PushNotification();
                 // The local reminder shows a fixed best-price popup and skips all push handling.
                 if (!string.IsNullOrEmpty(this.Intent.Action) && this.Intent.Action.Equals("LocalNotifierIntent"))

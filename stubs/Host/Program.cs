@@ -1,7 +1,7 @@
 // The host program: does Android's part for the app and no more. It starts the stand-in server in-process, installs
 // and launches the app's launcher activity (with a link, extras or an action from the arguments), shows the screen
 // as text and reads from standard input what a user, the OS or Firebase would deliver.
-//   dotnet run --project stubs/Host [-- --link URL] [--extra key=value]... [--action ACTION] [--server URL] [--manual-alerts]
+//   dotnet run --project stubs/Host [-- --link URL] [--extra key=value]... [--action ACTION] [--manual-alerts]
 using System.Text.RegularExpressions;
 using Android.Host;
 
@@ -10,7 +10,7 @@ var extras = args.Select((a, i) => a == "--extra" && i + 1 < args.Length ? args[
     .Where(kv => kv != null).Select(kv => new KeyValuePair<string, string>(kv[0], kv.ElementAtOrDefault(1) ?? ""));
 FormsPlatform.AutoAnswer = !args.Contains("--manual-alerts");
 
-using var server = StubServer.Server.Start(Arg("--server") ?? StubServer.Server.DefaultUrl);
+using var server = StubServer.Server.Start();
 var phone = Phone.Start(Phone.LaunchIntent(Arg("--action"), Arg("--link"), extras));
 int seenLog = 0, seenCrashes = 0;
 void Show(string text)

@@ -54,8 +54,11 @@ public static partial class Server
         {
             lock (Gate)
             {
-                var known = !string.IsNullOrEmpty(emailId) && (FindByEmail(emailId) != null || Purchases.Any(p => string.Equals(p.Email, emailId, StringComparison.OrdinalIgnoreCase)));
-                return known ? Reply(true, "", 200, ("TotalAmount", Balance(emailId))) : Reply(false, "No customer found for this email", 200, ("TotalAmount", 0.0));
+                // The app sends the user name it signs in with (for Twitter the handle).
+                Accounts.TryGetValue(emailId ?? "", out var account);
+                var email = account?.Email ?? emailId;
+                var known = account != null || !string.IsNullOrEmpty(emailId) && Purchases.Any(p => string.Equals(p.Email, emailId, StringComparison.OrdinalIgnoreCase));
+                return known ? Reply(true, "", 200, ("TotalAmount", Balance(email))) : Reply(false, "No customer found for this email", 200, ("TotalAmount", 0.0));
             }
         });
 
@@ -65,7 +68,7 @@ public static partial class Server
             {
                 var a = Bearer(request);
                 if (a == null) return Denied();
-                if (!string.Equals(a.Email, r.EmailId, StringComparison.OrdinalIgnoreCase)) return Reply(false, "The email does not match the signed-in user");
+                if (!string.Equals(a.UserName, r.EmailId, StringComparison.OrdinalIgnoreCase)) return Reply(false, "The user does not match the signed-in user");
                 if (r.RedeemPoint <= 0 || r.RedeemPoint % 250 != 0 || r.RedeemPoint > 2500) return Reply(false, "Points are redeemed in steps of 250, up to 2500");
                 if (r.RedeemPoint > Balance(a.Email)) return Reply(false, "Not enough reward points");
                 var coupon = "ZN-" + Convert.ToHexString(RandomNumberGenerator.GetBytes(4));

@@ -36,10 +36,11 @@ public class AccountJobsTests
         Tap(phone, "Login");
     }
 
-    /// <summary>Registers through the app's Signup form; the app then signs the user in.</summary>
-    static Phone Registered(string email, string password = "secret1")
+    /// <summary>Registers through the app's Signup form (on a fresh install, or on <paramref name="phone"/>'s login
+    /// page); the app then signs the user in.</summary>
+    static Phone Registered(string email, string password = "secret1", Phone phone = null)
     {
-        var phone = LoginPage();
+        phone ??= LoginPage();
         Tap(phone, "Signup");
         foreach (var (entry, text) in new[] { ("0", "Ann"), ("1", "Lee"), ("2", email), ("3", password), ("4", password) })
             phone.Type(entry, text);
@@ -197,7 +198,15 @@ public class AccountJobsTests
     public void AnExpiredStoredTokenIsRenewedAtTheStart()
     {
         var email = NewEmail();
-        var phone = Registered(email);
+        var phone = LoginPage();
+        Environment.SetEnvironmentVariable("DALNEDOR_SIGNIN_EMAIL", "maya-" + email); // a Facebook user signs in and out first
+        Environment.SetEnvironmentVariable("DALNEDOR_SIGNIN_KEY", email);
+        try { Tap(phone, "facebook.png"); Assert.True(Shows(phone, "Label: maya-" + email)); }
+        finally { Environment.SetEnvironmentVariable("DALNEDOR_SIGNIN_EMAIL", null); Environment.SetEnvironmentVariable("DALNEDOR_SIGNIN_KEY", null); }
+        phone.Toggle(3); // Logout
+        Tap(phone, "Settings");
+        Tap(phone, "Go to Login");
+        Registered(email, phone: phone);
         Settings(phone, email);
         // Two weeks pass: the token expires on the server and by the date the phone stored with it.
         lock (Server.Gate)
@@ -228,6 +237,9 @@ public class AccountJobsTests
                 var account = Server.Accounts[userName];
                 Assert.Equal((provider, "100200300", "Sam"), (account.LoginProvider.ToLowerInvariant(), account.ProviderKey, account.FirstName));
                 Assert.Contains("Tabs: Start | Rewards | Recent | [Settings] | Page Tips", phone.ScreenText());
+                Tap(phone, "Rewards"); // the server finds the account by the user name the app signs in with
+                Assert.True(Shows(phone, "You have 0 Reward points"), phone.ScreenText());
+                Tap(phone, "Settings");
                 phone.Toggle(3); // Logout, so the next sign-in starts anew
             }
             finally { Environment.SetEnvironmentVariable("DALNEDOR_SIGNIN_EMAIL", null); }

@@ -70,12 +70,12 @@ public class PushJobsTests
     [Fact]
     public void WindowServiceMessage_TapOpensTheSeatMapOfItsEvent()
     {
-        var phone = Tap(Push("windowServiceNotification", "Tonight?Seats are going fast?5001?2?x?8"));
+        var phone = Tap(Push("windowServiceNotification", "Tonight?Seats are going fast?5001?3?x?8"));
 
         Assert.True(phone.WaitFor(() => Screen.Text().Contains("Label: Dallas Drovers at Austin Armadillos")));
         var screen = phone.ScreenText();
         Assert.Contains("== MapUrlPage", screen);
-        Assert.Contains("WebView: http://127.0.0.1:5080/map/5001/2?", screen);
+        Assert.Contains("WebView: http://127.0.0.1:5080/map/5001/3?", screen); // the alert's ticket count
         Assert.True(Tracked(phone, "Other", 8));
     }
 
@@ -91,6 +91,11 @@ public class PushJobsTests
         Assert.Equal(atVenue.Count, screen.Split('\n').Count(l => l.StartsWith("- ") && l.Contains("| Lakeside Arena |")));
         Assert.All(atVenue, e => Assert.Contains(e.Name, screen));
         Assert.True(Tracked(phone, "Other", 9));
+
+        phone.Fcm(new[] { KeyValuePair.Create("EventListingNotification", "Something new?Take a look??1001?3?45") }); // no event name
+        Tap(phone);
+        Assert.True(Tracked(phone, "Other", 45));
+        Assert.Contains("Tabs: [Start]", phone.ScreenText());
     }
 
     [Fact]

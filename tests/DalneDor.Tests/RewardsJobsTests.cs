@@ -13,15 +13,15 @@ public class RewardsJobsTests
     static void See(Phone phone, string text) => Assert.True(phone.WaitFor(() => Screen.Text().Contains(text)), $"\"{text}\" not shown:\n{phone.ScreenText()}");
 
     /// <summary>A new account with purchases worth <paramref name="points"/> on the server, signed in through
-    /// Settings → Go to Login on a fresh install, then the Rewards tab. (The Start page that login shows can throw
+    /// Settings → Go to Login on a fresh install (or on <paramref name="phone"/>), then the Rewards tab. (The Start page that login shows can throw
     /// in OnAppearing when its state list is not filled yet, a race outside these jobs, so crashes are not checked.)</summary>
-    static (Phone Phone, string Email) SignInAndOpenRewards(double points)
+    static (Phone Phone, string Email) SignInAndOpenRewards(double points, Phone phone = null)
     {
         var email = $"fan-{Guid.NewGuid():N}"[..12] + "@zallanix.example";
         var account = new Account { UserName = email, Email = email, FirstName = "Robin", CustomerId = "C77" };
         account.SetPassword("secret7");
         lock (Server.Gate) { Server.Accounts[email] = account; Server.Purchases.Add(new Purchase(email, "Stadium Tour", points)); }
-        var phone = Install.Start();
+        phone ??= Install.Start();
         phone.Tap("Settings");
         phone.Tap("Go to Login");
         phone.Type("Email", email);
@@ -82,6 +82,14 @@ public class RewardsJobsTests
         var shared = CrossShare.Shared.Skip(before).ToList();
         Assert.All(shared, m => Assert.Equal(("ZallaNix", "Referral Code = " + code), (m.Title, m.Text)));
         Assert.Contains("play.google.com", shared[0].Url);
+
+        phone.Tap("Settings"); // after a logout, the next user on this phone shares their own code
+        phone.Toggle(3);
+        var (_, other) = SignInAndOpenRewards(300, phone);
+        See(phone, "Refer A Friend");
+        phone.Tap("Refer A Friend");
+        Assert.True(phone.WaitFor(() => CrossShare.Shared.Count == before + 3));
+        lock (Server.Gate) Assert.Equal("Referral Code = " + Server.ReferralCodes[other], CrossShare.Shared.Last().Text);
     }
 
     [Fact]

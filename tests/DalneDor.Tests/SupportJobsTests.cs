@@ -85,6 +85,11 @@ public class SupportJobsTests
         phone.Tap("Yes, Rate Your App");
         Assert.DoesNotContain("AppReViewPopupPage", phone.ScreenText());
         Assert.Equal("market://details?id=com.ZallaNix.eventPrice", Store(phone));
+        phone.Tap("Settings"); // the root rebuilt: answered, so not asked again
+        phone.Tap("Go to Login");
+        phone.Tap("ic_action_arrow_back");
+        Assert.Contains("Tabs: [Start]", phone.ScreenText());
+        Assert.DoesNotContain("AppReViewPopupPage", phone.ScreenText());
         phone.Stop();
         phone.Launch();
         Assert.DoesNotContain("AppReViewPopupPage", phone.ScreenText());

@@ -255,6 +255,8 @@ namespace DalneDor.Services
             Settings.AccessToken = string.Empty;
             Settings.UserName = string.Empty;
             Settings.Password = string.Empty;
+            Settings.LoginProvider = false;
+            Settings.RefferalCode = null;
         }
 
         /// <summary>

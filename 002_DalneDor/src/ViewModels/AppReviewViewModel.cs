@@ -75,6 +75,8 @@ namespace DalneDor.ViewModels
 
         private async void RateYourApp(object parameter)
         {
+            // Once answered, the popup does not ask again this session; the next stop decides.
+            AppReviewSettings.IsReviewPopupOpen = false;
             switch (Convert.ToInt32(parameter))
             {
                 case 1:

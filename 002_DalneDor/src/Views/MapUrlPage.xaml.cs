@@ -38,9 +38,9 @@ namespace DalneDor.Views
                     string mapUrl = "";
                     if (App.EventId != null)
                     {
-                        // Always requests the map for two tickets with an empty email, unlike the
-                        // other constructor.
-                        mapUrl = $"{TicketAppResource.MapUrlPath}/{vm.Event.ID}/{"2"}?deviceId={Helpers.Settings.DeviceId}&emailId={string.Empty}&showBubbleonMap={Helpers.Settings.IsShowBubbleOnMap}&notificationId={App.NotificationBunchId}&promoCode={App.Thanks25PromoCode}";
+                        // The alert's ticket count (two when it has none) and the signed-in
+                        // user's email, as in the other constructor.
+                        mapUrl = $"{TicketAppResource.MapUrlPath}/{vm.Event.ID}/{App.NoOfTicket ?? "2"}?deviceId={Helpers.Settings.DeviceId}&emailId={Helpers.Settings.UserName}&showBubbleonMap={Helpers.Settings.IsShowBubbleOnMap}&notificationId={App.NotificationBunchId}&promoCode={App.Thanks25PromoCode}";
                         vm.MapUrl = mapUrl;
                     }
                 }
