@@ -4,6 +4,8 @@ using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using Plugin.Connectivity;
 using Plugin.Connectivity.Abstractions;
+using Rg.Plugins.Popup.Pages;
+using Rg.Plugins.Popup.Services;
 using DalneDor.Common;
 using DalneDor.DependencyInjection;
 using DalneDor.Models;
@@ -168,6 +170,8 @@ namespace DalneDor
 
                 });
             }
+            // A link that started the app came before MainPage was set; its page shows now.
+            await ShowLinkedPage();
 
 
         }
@@ -177,17 +181,45 @@ namespace DalneDor
             string url = TicketAppResource.NotificationConvertedResponseURL;
             if (uri.ToString().ToLowerInvariant().StartsWith(url, StringComparison.Ordinal))
             {
-                string[] strarray = uri.ToString().Replace(url, string.Empty).Trim().Split('?');
+                // The prefix is cut whatever its case, as it was checked.
+                string[] strarray = uri.ToString().Substring(url.Length).Trim().Split('?');
                 string cPage = strarray[0];
                 string id = strarray[1].Replace("id=", string.Empty);
 
-                Type pageType = typeof(App).Assembly.GetType(cPage);
+                // A link with no page name (such as ?EventId=) is MainActivity's deep link.
+                Type pageType = cPage.Length > 0 ? typeof(App).Assembly.GetType(cPage) : null;
                 if (pageType != null && !pageType.IsAbstract && typeof(Page).IsAssignableFrom(pageType))
                 {
-                    Activator.CreateInstance(pageType);
+                    // MapUrlPage() loads the event App.EventId names.
+                    EventId = id;
+                    linkedPage = (Page)Activator.CreateInstance(pageType);
+                    if (MainPage != null)
+                    {
+                        await ShowLinkedPage();
+                    }
                 }
 
                 base.OnAppLinkRequestReceived(uri);
+            }
+        }
+
+        private Page linkedPage;
+
+        /// <summary>
+        /// Shows the page a link named: a popup through PopupNavigation, any other page on the
+        /// app's navigation.
+        /// </summary>
+        private async System.Threading.Tasks.Task ShowLinkedPage()
+        {
+            Page page = linkedPage;
+            linkedPage = null;
+            if (page is PopupPage popupPage)
+            {
+                await PopupNavigation.Instance.PushAsync(popupPage);
+            }
+            else if (page != null)
+            {
+                await MainPage.Navigation.PushAsync(page);
             }
         }
     }

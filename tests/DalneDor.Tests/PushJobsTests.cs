@@ -143,12 +143,10 @@ public class PushJobsTests
     [Fact]
     public void AppLink_CreatesThePageItNames()
     {
-        var phone = Install.Start();
-        App.IsMapPageVisited = false; // a fresh process: no seat map seen yet
-        phone.Launch(Phone.LaunchIntent(link: TicketAppResource.NotificationConvertedResponseURL + "DalneDor.Views.MapUrlPage?id=1"));
+        var phone = Install.Start(Phone.LaunchIntent(link: "https://tickets.example/PromoCodePayment/DalneDor.Views.MapUrlPage?id=5001"));
 
-        phone.Stop(); // the map page's view model marks a seat map as seen: leaving schedules the best-price reminder
-        Assert.Single(phone.Alarms);
+        Assert.True(phone.WaitFor(() => Screen.Text().Contains("Label: Dallas Drovers at Austin Armadillos")), phone.ScreenText());
+        Assert.Contains("WebView: http://127.0.0.1:5080/map/5001/2?", phone.ScreenText());
         Assert.Empty(phone.Crashes);
     }
 }

@@ -28,8 +28,17 @@ public class SupportJobsTests
     // A fresh install; the new device's referral popup can come after Install.Start looked for it, so wait for it here.
     static Phone Start() => Install.Start();
 
-    // Pages nothing in the app opens, opened the way their code expects.
+    // A popup nothing in the app opens, opened the way its code expects.
     static void Popup(Phone phone, Func<PopupPage> page) { phone.OnMain(() => PopupNavigation.Instance.PushAsync(page())); phone.Pump(); }
+
+    // The app started anew by a link that names one of its pages (the only way in to that page); the rating
+    // popup that the stop of the running app asks for is put off.
+    static void Link(Phone phone, string page)
+    {
+        phone.Launch(Phone.LaunchIntent(link: $"https://tickets.example/PromoCodePayment/DalneDor.Views.{page}?id=0"));
+        Assert.True(phone.WaitFor(() => Screen.Text().Contains("== " + page)), phone.ScreenText());
+        if (phone.ScreenText().Contains("== AppReViewPopupPage")) phone.Tap("Remind me Later"); // the stop before asks for it
+    }
 
     [Fact]
     public void HeaderChatIconOpensLiveChatWithItsPageLoadedAndBackReturns()
@@ -64,9 +73,9 @@ public class SupportJobsTests
         Assert.NotEmpty(sizes);
         Assert.True(phone.WaitFor(() => Screen.Items().Count(i => i.Line?.EndsWith(" bytes]") == true) == sizes.Count));
         Assert.Equal(sizes, Screen.Items().Select(i => i.Line).Where(l => l?.EndsWith(" bytes]") == true));
-        // The popup variant, which nothing opens, shows the same images.
-        Popup(phone, () => new AppInstructionPage());
-        Assert.Equal(sizes.Count * 2, phone.ScreenText().Split('\n').Count(l => l.Trim().EndsWith(" bytes]")));
+        // The popup variant, opened by a link, shows the same images.
+        Link(phone, "AppInstructionPage");
+        Assert.True(phone.WaitFor(() => Screen.Items().Select(i => i.Line).Where(l => l?.EndsWith(" bytes]") == true).SequenceEqual(sizes)), phone.ScreenText());
     }
 
     [Fact]
@@ -109,7 +118,7 @@ public class SupportJobsTests
     {
         var phone = Start();
         int claims = Server.Claims.Count;
-        Popup(phone, () => new BestPriceGuaranteePage());
+        Link(phone, "BestPriceGuaranteePage");
         foreach (var (field, text) in new[] { ("Event Name", "Rockets vs Spurs"), ("Event Section", "104"), ("Event Row", "F"), ("Quantity", "2"), ("Competitors Name", "OtherTix"), ("Competitors Price", "$90") })
             phone.Type(field, text);
         phone.Tap("Submit");
@@ -186,8 +195,7 @@ public class SupportJobsTests
     public void MyTicketsShowsItsPage()
     {
         var phone = Start();
-        phone.OnMain(() => Application.Current.MainPage.Navigation.PushAsync(new MyTickets()));
-        phone.Pump();
+        Link(phone, "MyTickets");
         Assert.Contains("== MyTickets: My Tickets", phone.ScreenText());
         Assert.Contains("Label: Booked ticket is not available", phone.ScreenText());
     }
@@ -197,7 +205,7 @@ public class SupportJobsTests
     {
         var phone = Start();
         int logs = Server.Logs.Count;
-        Popup(phone, () => new BestPriceGuaranteePage());
+        Link(phone, "BestPriceGuaranteePage");
         foreach (var (field, text) in new[] { ("Event Name", "Rockets vs Spurs"), ("Venue Name", "Toyota Center"), ("Event Section", "104"), ("Event Row", "F"), ("Quantity", "two"), ("Competitors Name", "OtherTix"), ("Competitors Price", "$90") })
             phone.Type(field, text);
         phone.Tap("Submit");
