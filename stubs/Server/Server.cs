@@ -20,7 +20,7 @@ public static partial class Server
     }
 
     /// <summary>Starts the server in-process; dispose the result to stop it.</summary>
-    public static Running Start(string url = DefaultUrl) => Run(new[] { "--urls", url });
+    public static Running Start() => Run(new[] { "--urls", DefaultUrl });
 
     static Running Run(string[] args)
     {

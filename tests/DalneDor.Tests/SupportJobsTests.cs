@@ -4,7 +4,6 @@ using DalneDor.Views;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using StubServer;
-using Xamarin.Forms;
 using Xunit;
 
 namespace DalneDor.Tests;
