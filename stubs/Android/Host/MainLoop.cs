@@ -14,6 +14,7 @@ namespace Android.Host
         static readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
         static int pending;
         static int httpInFlight;
+        static int batch; // odd while the main thread runs a batch of work
 
         /// <summary>Exceptions nothing in the app caught on the main thread (on a phone, each is a crash).</summary>
         public static List<Exception> Crashes { get; } = new List<Exception>();
@@ -34,7 +35,14 @@ namespace Android.Host
                     l.Subscribe(new Observer<KeyValuePair<string, object>>(e =>
                     {
                         if (e.Key.EndsWith("HttpRequestOut.Start")) Interlocked.Increment(ref httpInFlight);
-                        else if (e.Key.EndsWith("HttpRequestOut.Stop")) Interlocked.Decrement(ref httpInFlight);
+                        else if (e.Key.EndsWith("HttpRequestOut.Stop"))
+                        {
+                            // The answer reaches the app after the main thread's current work, as on a phone, where the
+                            // network is slower than one pass of the UI thread.
+                            var b = Volatile.Read(ref batch);
+                            if ((b & 1) == 1 && !IsMainThread) SpinWait.SpinUntil(() => Volatile.Read(ref batch) != b, 1000);
+                            Interlocked.Decrement(ref httpInFlight);
+                        }
                     }), (name, a, b) => true);
             }));
             Thread = new Thread(Run) { IsBackground = true, Name = "main" };
@@ -91,8 +99,10 @@ namespace Android.Host
             SynchronizationContext.SetSynchronizationContext(new MainContext());
             foreach (var action in queue.GetConsumingEnumerable())
             {
+                Interlocked.Increment(ref batch);
                 Guard(action);
                 if (queue.Count == 0 && Idle != null) Guard(Idle);
+                Interlocked.Increment(ref batch);
                 Interlocked.Decrement(ref pending);
             }
         }
