@@ -1,13 +1,11 @@
-// Stand-in for Microsoft.AppCenter (+ Analytics, Crashes): Start records that it was called; nothing is sent.
+// Stand-in for Microsoft.AppCenter (+ Analytics, Crashes): Start does nothing; nothing is sent.
 using System;
 
 namespace Microsoft.AppCenter
 {
     public static class AppCenter
     {
-        public static bool Started { get; private set; }
-
-        public static void Start(string appSecret, params Type[] services) => Started = true;
+        public static void Start(string appSecret, params Type[] services) { }
     }
 }
 

@@ -29,9 +29,8 @@ namespace Plugin.Settings
             Environment.GetEnvironmentVariable("DALNEDOR_SETTINGS") is string path && path.Length > 0 ? path
             : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "DalneDor", "settings.json");
 
-        Dictionary<string, string> Load()
+        static Dictionary<string, string> Load(string path)
         {
-            var path = FilePath;
             return File.Exists(path)
                 ? JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(path)) ?? new Dictionary<string, string>()
                 : new Dictionary<string, string>();
@@ -40,16 +39,16 @@ namespace Plugin.Settings
         string Get(string key)
         {
             lock (gate)
-                return Load().TryGetValue(key, out var value) ? value : null;
+                return Load(FilePath).TryGetValue(key, out var value) ? value : null;
         }
 
         bool Set(string key, string value)
         {
             lock (gate)
             {
-                var values = Load();
-                values[key] = value;
                 var path = FilePath;
+                var values = Load(path);
+                values[key] = value;
                 Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
                 File.WriteAllText(path, JsonConvert.SerializeObject(values, Formatting.Indented));
                 return true;

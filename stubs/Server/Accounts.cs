@@ -16,11 +16,12 @@ public class Account
     public void SetPassword(string password)
     {
         Salt = RandomNumberGenerator.GetBytes(16);
-        Hash = Rfc2898DeriveBytes.Pbkdf2(password ?? "", Salt, 10000, HashAlgorithmName.SHA256, 32);
+        Hash = Derive(password);
     }
 
-    public bool CheckPassword(string password) =>
-        CryptographicOperations.FixedTimeEquals(Hash, Rfc2898DeriveBytes.Pbkdf2(password ?? "", Salt, 10000, HashAlgorithmName.SHA256, 32));
+    public bool CheckPassword(string password) => CryptographicOperations.FixedTimeEquals(Hash, Derive(password));
+
+    byte[] Derive(string password) => Rfc2898DeriveBytes.Pbkdf2(password ?? "", Salt, 10000, HashAlgorithmName.SHA256, 32);
 }
 
 public record BearerToken(string UserName, DateTime Expires);

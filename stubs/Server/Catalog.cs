@@ -35,14 +35,11 @@ public static class Catalog
     public static IReadOnlyList<Category> Categories => data.Categories;
     public static IReadOnlyList<Discount> Discounts => data.Discounts;
 
-    static readonly JsonSerializerOptions output = new() { PropertyNamingPolicy = null };
     static readonly CultureInfo us = CultureInfo.GetCultureInfo("en-US");
 
     static Data Load()
     {
-        var asm = typeof(Catalog).Assembly;
-        var name = asm.GetManifestResourceNames().FirstOrDefault(n => n.EndsWith("catalog.json"));
-        using var stream = name != null ? asm.GetManifestResourceStream(name) : File.OpenRead(Path.Combine(AppContext.BaseDirectory, "catalog.json"));
+        using var stream = File.OpenRead(Path.Combine(AppContext.BaseDirectory, "catalog.json"));
         var d = JsonSerializer.Deserialize<Data>(stream, new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
         foreach (var c in d.Cities) c.State = d.States.Single(s => s.Abbr == c.StateAbbr);
         foreach (var v in d.Venues) v.City = d.Cities.Single(c => c.Id == v.CityId);
@@ -59,7 +56,7 @@ public static class Catalog
     {
         app.UseWhen(ctx => ctx.Request.Path.StartsWithSegments("/catalog"), c => c.Use((ctx, next) =>
             ctx.Request.Headers.Authorization.ToString() == "Bearer " + ApiKey ? next()
-                : Results.Json(new { message = "Unauthorized" }, output, statusCode: 401).ExecuteAsync(ctx)));
+                : Results.Json(new { message = "Unauthorized" }, statusCode: 401).ExecuteAsync(ctx)));
 
         app.MapGet("/catalog/v1/events/search", (HttpRequest req) =>
         {
@@ -79,16 +76,16 @@ public static class Catalog
                     page, count = results.Count, totalCount = found.Count,
                     _links = new[] { new { rel = "self", href = req.Path + req.QueryString.ToString() } },
                     facets = Array.Empty<object>(), results, spellcheck = new { }
-                }, output);
+                });
             }
             catch (FormatException ex)
             {
-                return Results.Json(new { message = ex.Message }, output, statusCode: 400);
+                return Results.Json(new { message = ex.Message }, statusCode: 400);
             }
         });
 
         app.MapGet("/catalog/v1/events/{id:int}", (int id) => Events.FirstOrDefault(e => e.Id == id) is { } e
-            ? Results.Json(Json(e), output) : Results.Json(new { message = "Event not found" }, output, statusCode: 404));
+            ? Results.Json(Json(e)) : Results.Json(new { message = "Event not found" }, statusCode: 404));
 
         app.MapGet("/catalog/v1/suggest", (HttpRequest req) =>
         {
@@ -104,7 +101,7 @@ public static class Catalog
                 events = new { totalResultCount = events.Count, results = events },
                 performers = new { totalResultCount = performers.Count, results = performers },
                 venues = new { totalResultCount = venues.Count, results = venues }
-            }, output);
+            });
         });
 
         app.MapGet("/api/lists/95", () => Results.Json(Discounts.Select(d =>
@@ -120,7 +117,7 @@ public static class Catalog
                 Image = $"https://www.eventshop.example/images/events/{e.Id}.jpg",
                 URL = $"https://www.eventshop.example/events/{e.Id}"
             };
-        }), output));
+        })));
 
         app.MapGet("/map/{eventId:int}/{tickets:int}", (int eventId, int tickets, string promoCode = null) =>
         {
