@@ -24,7 +24,7 @@ public class SupportJobsTests
         Assert.True(phone.WaitFor(() => Screen.Text().Contains("Label: No listing found. Please call")), phone.ScreenText());
     }
 
-    // A fresh install; the new device's referral popup can come after Install.Start looked for it, so wait for it here.
+    // A fresh install; Install.Start cancels the new device's referral popup.
     static Phone Start() => Install.Start();
 
     // A popup nothing in the app opens, opened the way its code expects.

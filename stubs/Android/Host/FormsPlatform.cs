@@ -57,9 +57,7 @@ namespace Android.Host
         public static List<Alert> Alerts { get; } = new List<Alert>();
         /// <summary>Every alert shown and how it was answered.</summary>
         public static List<string> Log { get; } = new List<string>();
-        /// <summary>Answers for the next alerts (button text); when none is left and AutoAnswer is on, an alert gets
-        /// its first button (accept), else it stays open for a tap.</summary>
-        public static Queue<string> Answers { get; } = new Queue<string>();
+        /// <summary>When on, an alert gets its first button (accept), else it stays open for a tap.</summary>
         public static bool AutoAnswer { get; set; } = true;
         /// <summary>The open popups (Rg.Plugins.Popup) of the running app, bottom first (an earlier activity's went with it).</summary>
         internal static IEnumerable<Page> Popups() => Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Where(p => p.Parent == Application.Current);
@@ -101,14 +99,12 @@ namespace Android.Host
             shown.Clear();
             lock (Alerts) Alerts.Clear();
             Log.Clear();
-            Answers.Clear();
         }
 
         internal static void Open(Alert alert)
         {
             lock (Alerts) Alerts.Add(alert);
-            if (Answers.Count > 0) alert.Answer(Answers.Dequeue());
-            else if (AutoAnswer) alert.Answer(alert.Buttons.FirstOrDefault());
+            if (AutoAnswer) alert.Answer(alert.Buttons.FirstOrDefault());
         }
 
         /// <summary>The pages on screen: the top modal page (or MainPage) down to the current tab or pushed page,
@@ -216,7 +212,7 @@ namespace Android.Host
                 NamedSize.Caption => 12, NamedSize.Header => 96, NamedSize.Title => 24, NamedSize.Subtitle => 16, _ => 14,
             };
             public Color GetNamedColor(string name) => Color.Default;
-            public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => new HttpClient().GetStreamAsync(uri, cancellationToken);
+            public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => browser.GetStreamAsync(uri, cancellationToken);
             public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
             public void OpenUriAction(Uri uri) => global::Android.App.Application.Context.StartActivity(
                 new global::Android.Content.Intent(global::Android.Content.Intent.ActionView, global::Android.Net.Uri.Parse(uri.ToString())));

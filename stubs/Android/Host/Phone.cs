@@ -29,7 +29,6 @@ namespace Android.Host
         bool stopped;
         int crashesBefore;
 
-        public static Phone Current { get; private set; }
         /// <summary>The activity on screen (null once the app was closed with back).</summary>
         public Activity Activity { get; private set; }
         public int SettleMs { get; set; } = 200;
@@ -39,7 +38,7 @@ namespace Android.Host
         /// <paramref name="intent"/> (default: from the launcher); then Firebase issues the first token.</summary>
         public static Phone Start(Intent intent = null, string packageName = "com.ZallaNix.eventPrice")
         {
-            var phone = Current = new Phone();
+            var phone = new Phone();
             lock (MainLoop.Crashes) phone.crashesBefore = MainLoop.Crashes.Count;
             MainLoop.Invoke(() =>
             {
@@ -240,8 +239,7 @@ namespace Android.Host
         /// <summary>An FCM data message for the app's messaging [Service] (on a worker thread, as Firebase does).</summary>
         public void Fcm(IEnumerable<KeyValuePair<string, string>> data)
         {
-            var intent = new Intent("com.google.firebase.MESSAGING_EVENT");
-            foreach (var d in data) intent.PutExtra(d.Key, d.Value);
+            var intent = LaunchIntent("com.google.firebase.MESSAGING_EVENT", extras: data);
             var service = CreateService<FirebaseMessagingService>() ?? throw new InvalidOperationException("The app has no messaging [Service].");
             Task.Run(() => service.HandleIntent(intent)).GetAwaiter().GetResult();
             Pump();
@@ -251,12 +249,11 @@ namespace Android.Host
         /// to the [BroadcastReceiver] it names, on the main thread. Returns how many fired.</summary>
         public int FireAlarms(bool all = false)
         {
-            var alarmManager = (AlarmManager)Context.GetSystemService(Context.AlarmService);
             List<AlarmManager.Alarm> due;
-            lock (alarmManager.Alarms)
+            lock (AlarmManager.Alarms)
             {
-                due = alarmManager.Alarms.Where(a => all || a.TriggerAt <= DateTime.Now).ToList();
-                alarmManager.Alarms.RemoveAll(due.Contains);
+                due = AlarmManager.Alarms.Where(a => all || a.TriggerAt <= DateTime.Now).ToList();
+                AlarmManager.Alarms.RemoveAll(due.Contains);
             }
             foreach (var alarm in due) Send(alarm.Operation);
             Pump();
@@ -291,15 +288,14 @@ namespace Android.Host
         public Context Context => Application.Context;
         public NotificationManager NotificationManager => (NotificationManager)Context.GetSystemService(Context.NotificationService);
         public List<Notification> Notifications { get { lock (NotificationManager.Posted) return NotificationManager.Posted.ToList(); } }
-        public List<AlarmManager.Alarm> Alarms { get { var m = (AlarmManager)Context.GetSystemService(Context.AlarmService); lock (m.Alarms) return m.Alarms.ToList(); } }
-        public KeyguardManager Keyguard => (KeyguardManager)Context.GetSystemService(Context.KeyguardService);
+        AlarmManager AlarmManager => (AlarmManager)Context.GetSystemService(Context.AlarmService);
+        public List<AlarmManager.Alarm> Alarms { get { lock (AlarmManager.Alarms) return AlarmManager.Alarms.ToList(); } }
         ActivityManager ActivityManager => (ActivityManager)Context.GetSystemService(Context.ActivityService);
         /// <summary>Intents the app started (a call, a store page, a browser link).</summary>
         public List<Intent> StartedActivities { get { var c = (ApplicationContext)Context; lock (c.StartedActivities) return c.StartedActivities.ToList(); } }
         public List<(string Name, Dictionary<string, string> Parameters)> AnalyticsEvents => FirebaseAnalytics.GetInstance(Context).Events.ToList();
         public string FcmToken => FirebaseInstanceId.Instance.Token;
         public string DeviceId => Android.Provider.Settings.Secure.GetString(Context.ContentResolver, Android.Provider.Settings.Secure.AndroidId);
-        public List<Alert> Alerts { get { lock (FormsPlatform.Alerts) return FormsPlatform.Alerts.ToList(); } }
         public List<string> AlertLog => FormsPlatform.Log.ToList();
         /// <summary>Exceptions nothing in the app caught on the main thread since this install.</summary>
         public List<Exception> Crashes { get { lock (MainLoop.Crashes) return MainLoop.Crashes.Skip(crashesBefore).ToList(); } }

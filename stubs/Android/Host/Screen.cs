@@ -133,8 +133,11 @@ namespace Android.Host
                 case DatePicker d:
                     add("DatePicker", $": {d.Date.ToString(d.Format ?? "d")}", null, d, page, null, true);
                     break;
-                case Image img when TapOf(img) != null || img.Source is StreamImageSource:
-                    add("image", $"[Image: {SourceName(img.Source)}]{(TapOf(img) != null ? " (tap)" : "")}", SourceName(img.Source), img, page, TapOf(img), false);
+                case Image img:
+                    tap = TapOf(img);
+                    if (tap == null && !(img.Source is StreamImageSource)) break;
+                    var name = SourceName(img.Source);
+                    add("image", $"[Image: {name}]{(tap != null ? " (tap)" : "")}", name, img, page, tap, false);
                     break;
                 case ImageButton ib:
                     add("button", $"[ImageButton: {SourceName(ib.Source)}]", SourceName(ib.Source), ib, page, () => ((IButtonController)ib).SendClicked(), false);
