@@ -1,16 +1,22 @@
-// The host program: does Android's part for the app and no more. It starts the stand-in server in-process, installs
+// The host program: does Android's part for the app and no more. It starts the stand-in server in-process (or shares
+// the one that already answers at the app's address, as a second phone does), installs
 // and launches the app's launcher activity (with a link, extras or an action from the arguments), shows the screen
 // as text and reads from standard input what a user, the OS or Firebase would deliver.
 //   dotnet run --project stubs/Host [-- --link URL] [--extra key=value]... [--action ACTION] [--manual-alerts]
 using System.Text.RegularExpressions;
 using Android.Host;
 
+static bool Answers(string url)
+{
+    try { using var http = new HttpClient { Timeout = TimeSpan.FromSeconds(2) }; http.GetAsync(url).Wait(); return true; }
+    catch { return false; }
+}
 string Arg(string name) => args.SkipWhile(a => a != name).Skip(1).FirstOrDefault();
 var extras = args.Select((a, i) => a == "--extra" && i + 1 < args.Length ? args[i + 1].Split('=', 2) : null)
     .Where(kv => kv != null).Select(kv => new KeyValuePair<string, string>(kv[0], kv.ElementAtOrDefault(1) ?? ""));
 FormsPlatform.AutoAnswer = !args.Contains("--manual-alerts");
 
-using var server = StubServer.Server.Start();
+using var server = Answers(StubServer.Server.DefaultUrl) ? null : StubServer.Server.Start();
 var phone = Phone.Start(Phone.LaunchIntent(Arg("--action"), Arg("--link"), extras));
 int seenLog = 0, seenCrashes = 0;
 void Show(string text)
