@@ -184,7 +184,7 @@ namespace DalneDor
                 // The prefix is cut whatever its case, as it was checked.
                 string[] strarray = uri.ToString().Substring(url.Length).Trim().Split('?');
                 string cPage = strarray[0];
-                string id = strarray[1].Replace("id=", string.Empty);
+                string id = strarray.Length > 1 ? strarray[1].Replace("id=", string.Empty) : null;
 
                 // A link with no page name (such as ?EventId=) is MainActivity's deep link.
                 Type pageType = cPage.Length > 0 ? typeof(App).Assembly.GetType(cPage) : null;

@@ -27,7 +27,7 @@ namespace DalneDor.Droid
             catch (Java.Lang.Exception ex)
             {
                 LogManager.Savelog(ex.StackTrace, ex.Message);
-                context.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse("http://play.google.com/store/apps/details?id=" + context.PackageName)));
+                context.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse("http://play.google.com/store/apps/details?id=" + context.PackageName)).AddFlags(ActivityFlags.NewTask));
             }
         }
     }

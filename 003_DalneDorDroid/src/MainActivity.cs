@@ -114,7 +114,10 @@ namespace DalneDor.Droid
                     }
                 }
 
+#if DEBUG
+                // Remote debugging of the web views in debug builds only.
                 Android.Webkit.WebView.SetWebContentsDebuggingEnabled(true);
+#endif
             }
             catch (Java.Net.MalformedURLException)
             {
@@ -320,7 +323,7 @@ namespace DalneDor.Droid
             }
             catch (Exception ex)
             {
-                ex.StackTrace.ToString();
+                Common.LogManager.Savelog(ex.StackTrace, ex.Message);
             }
         }
         // Forces default configuration on every resource access, so system font scale and similar

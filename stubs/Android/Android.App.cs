@@ -45,7 +45,10 @@ namespace Android.App
     }
 
     [AttributeUsage(AttributeTargets.Class)]
-    public sealed class ServiceAttribute : Attribute { }
+    public sealed class ServiceAttribute : Attribute
+    {
+        public bool Exported { get; set; }
+    }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class IntentFilterAttribute : Attribute

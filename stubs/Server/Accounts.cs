@@ -155,7 +155,7 @@ public static partial class Server
                 PasswordResets[reset.ResetId] = reset;
                 Outbox.Add(new OtpMail(a.Email, code, reset.ResetId, DateTime.UtcNow));
                 Console.WriteLine($"[outbox] to {a.Email}: your password reset code is {code}");
-                return Reply(true, "A reset code has been sent to your email", 200, ("OTP", EncryptOtp(code)), ("ResetId", reset.ResetId));
+                return Reply(true, "A reset code has been sent to your email", 200, ("ResetId", reset.ResetId));
             }
         });
 

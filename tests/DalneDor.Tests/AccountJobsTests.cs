@@ -166,14 +166,18 @@ public class AccountJobsTests
         Assert.True(Shows(phone, "Enter OTP"));
         var code = Server.Outbox.Last(m => m.Email == email).Code;
 
+        // The server checks the code when the password is reset; a wrong one is entered again.
         phone.Type("Enter OTP", code == "000000" ? "111111" : "000000");
-        Tap(phone, "Validate OTP");
-        Assert.Contains("Label: OTP didn't match", phone.ScreenText());
-
-        phone.Type("0", code); // the field was emptied, with no placeholder left
         Tap(phone, "Validate OTP");
         phone.Type("0", "fresh12");
         phone.Type("1", "fresh12");
+        Tap(phone, "Reset Password");
+        Assert.True(Alerted(phone, "Alert!: The reset code is incorrect [Ok] -> Ok"));
+        Assert.True(Shows(phone, "Validate OTP"));
+        Assert.True(Server.Accounts[email].CheckPassword("secret1"));
+
+        phone.Type("0", code); // the field was emptied, with no placeholder left
+        Tap(phone, "Validate OTP");
         Tap(phone, "Reset Password");
         Assert.True(Shows(phone, "Label: Your password has been reset succesfully. Please go to login page"));
 

@@ -1,4 +1,5 @@
 using Android.Host;
+using Plugin.Connectivity;
 using Plugin.Share;
 using StubServer;
 using Xamarin.Forms;
@@ -46,6 +47,16 @@ public class RewardsJobsTests
         phone.Tap("Rewards");
         See(phone, "Please login.");
         Assert.DoesNotContain("Reward points", phone.ScreenText());
+
+        CrossConnectivity.Current.IsConnected = false; // offline, the tab says so and is not left busy
+        try
+        {
+            phone.Tap("Start");
+            phone.Tap("Rewards");
+            Assert.True(phone.WaitFor(() => phone.AlertLog.Contains("Alert!: Check your internet connection [Ok] -> Ok")));
+            Assert.True(phone.WaitFor(() => !Screen.Text().Contains("(busy)")), phone.ScreenText());
+        }
+        finally { CrossConnectivity.Current.IsConnected = true; }
     }
 
     [Fact]

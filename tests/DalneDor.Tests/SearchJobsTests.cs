@@ -44,6 +44,9 @@ public class SearchJobsTests
     public void FreeTextSearchListsMatchesGroupedLocalAndNational()
     {
         var phone = Start();
+        phone.Type(Box, "Rock & Roll"); // the text is sent whole, '&' included
+        Wait(phone, "- Rock & Roll Revival"); // suggested, and not Round Rock's performer or venue
+        Assert.DoesNotContain("Round Rock", phone.ScreenText());
         phone.Type(Box, "H");
         phone.Submit(Box);
         Assert.DoesNotContain("== HomePage", phone.ScreenText());
@@ -56,6 +59,10 @@ public class SearchJobsTests
         Assert.Equal(["Lakeside Arena"], Rows(local).Select(r => r.Split(" | ")[4]));
         Assert.Equal(["Chicago, IL", "New York, NY", "Los Angeles, CA"], Rows(screen[screen.IndexOf("- National Events")..]).Select(r => r.Split(" | ")[6]));
         Assert.All(Rows(screen), r => Assert.Contains("Harbor Lights - Neon Nights Tour", r));
+
+        phone.Type(HomeBox, "Rock & Roll");
+        phone.Submit(HomeBox);
+        Assert.Equal(["Windy City Theatre"], Rows(Wait(phone, "| Rock & Roll Revival |")).Select(r => r.Split(" | ")[4]));
         Assert.Empty(phone.Crashes);
     }
 
@@ -262,6 +269,17 @@ public class SearchJobsTests
     public void DiscountTicketsListsTheDiscountListAndOpensTheTappedEvent()
     {
         var phone = Start();
+        var discounts = (List<Catalog.Discount>)Catalog.Discounts;
+        var offers = discounts.ToList();
+        discounts.Clear(); // a day without offers: the page is not left busy
+        try
+        {
+            phone.Tap("Discount Tickets");
+            Wait(phone, "== DiscountTicketsPage");
+            Assert.True(phone.WaitFor(() => !phone.ScreenText().Contains("(busy)")), phone.ScreenText());
+        }
+        finally { discounts.AddRange(offers); }
+        phone.Back();
         phone.Tap("Discount Tickets");
         var screen = Wait(phone, "- Sat, Mar 6 | 7:00 PM | Midnight on Main Street | Broadway Lantern Theatre | $150.00 | $119.00 | 21% off");
         Assert.Equal(Catalog.Discounts.Count, Rows(screen).Count);

@@ -32,9 +32,9 @@ public class SupportJobsTests
 
     // The app started anew by a link that names one of its pages (the only way in to that page); the rating
     // popup that the stop of the running app asks for is put off.
-    static void Link(Phone phone, string page)
+    static void Link(Phone phone, string page, string query = "?id=0")
     {
-        phone.Launch(Phone.LaunchIntent(link: $"https://tickets.example/PromoCodePayment/DalneDor.Views.{page}?id=0"));
+        phone.Launch(Phone.LaunchIntent(link: $"https://tickets.example/PromoCodePayment/DalneDor.Views.{page}{query}"));
         Assert.True(phone.WaitFor(() => Screen.Text().Contains("== " + page)), phone.ScreenText());
         if (phone.ScreenText().Contains("== AppReViewPopupPage")) phone.Tap("Remind me Later"); // the stop before asks for it
     }
@@ -194,7 +194,7 @@ public class SupportJobsTests
     public void MyTicketsShowsItsPage()
     {
         var phone = Start();
-        Link(phone, "MyTickets");
+        Link(phone, "MyTickets", query: ""); // a page that takes no id needs no query
         Assert.Contains("== MyTickets: My Tickets", phone.ScreenText());
         Assert.Contains("Label: Booked ticket is not available", phone.ScreenText());
     }

@@ -48,12 +48,12 @@ namespace DalneDor.Common
                     };
                     var url = new StringBuilder();
                     url.Append(TicketAppResource.CatalogURL + "suggest?");
-                    url.Append(string.Format("q={0}", autoSuggestionParameter.q));
+                    url.Append(string.Format("q={0}", HttpUtility.UrlEncode(autoSuggestionParameter.q)));
                     url.Append(string.Format("&eventsRequested={0}", autoSuggestionParameter.EventsRequested));
                     url.Append(string.Format("&performersRequested={0}", autoSuggestionParameter.PerformersRequested));
                     url.Append(string.Format("&venuesRequested={0}", autoSuggestionParameter.VenuesRequested));
                     url.Append(string.Format("&citiesRequested={0}", autoSuggestionParameter.CitiesRequested));
-                    var uri = new Uri(HttpUtility.UrlDecode(url.ToString()));
+                    var uri = new Uri(url.ToString());
                     HttpResponseMessage response = await client.GetAsync(uri);
                     if (response != null && response.IsSuccessStatusCode)
                     {

@@ -68,7 +68,8 @@ namespace DalneDor.Services
                     var Content = new StringContent(JsonConvert.SerializeObject(deviceRegistration), System.Text.Encoding.UTF8, "application/json");
                     var response = await httpClient.PostAsync(url, Content);
                     var strData = await response.Content.ReadAsStringAsync();
-                    registrationResponse = JsonConvert.DeserializeObject<RegisterDeviceResponse>(strData);
+                    // An empty or null body keeps the unanswered (not valid) response.
+                    registrationResponse = JsonConvert.DeserializeObject<RegisterDeviceResponse>(strData) ?? registrationResponse;
                     if (registrationResponse.IsValid)
                     {
                         if (tokenDetails.DeviceToken == string.Empty || tokenDetails.DeviceToken == null)
@@ -281,7 +282,7 @@ namespace DalneDor.Services
                         userInfoResponse = JsonConvert.DeserializeObject<UserInfo>(await response.Content.ReadAsStringAsync());
 
                     }
-                    else
+                    else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                     {
                         Device.BeginInvokeOnMainThread(async () =>
                         {

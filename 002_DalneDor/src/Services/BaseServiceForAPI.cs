@@ -14,9 +14,9 @@ namespace DalneDor.Services
         public HttpClient GetClientService()
         {
             var client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
-            // Clearing the default Accept header first means the server sees only the headers
-            // added below.
+            // The default Accept header is cleared first, so JSON is the one type asked for.
             client.DefaultRequestHeaders.Accept.Clear();
+            client.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
             client.DefaultRequestHeaders.Add("ContentType", "application/json");
             client.DefaultRequestHeaders.Add("Authorization", "Bearer " + TicketAppResource.Authorization);
             client.DefaultRequestHeaders.Add("x-listing-context", "website-config-id=YOUR_WEBSITE_CONFIG_ID");

@@ -3,7 +3,7 @@ using DalneDor.Services.Response;
 namespace DalneDor.Services
 {
     /// <summary>
-    /// Reset response carrying a one-time code and the id of the reset request.
+    /// Reset response carrying the id of the reset request; the one-time code goes to the user's email only.
     /// </summary>
     public class ResetPasswordResponse: ResponseMessage
     {

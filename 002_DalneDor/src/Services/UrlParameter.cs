@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using System.Web;
 
 namespace DalneDor.Services
 {
@@ -29,21 +30,20 @@ namespace DalneDor.Services
 
             //String builder append method use for append url coponent
             url.Append(string.Format(TicketAppResource.CatalogURL + "events/search"));
-            url.Append(string.Format("?q={0}", parameter.Q));
-            url.Append(string.Format("&sort={0}", parameter.Sort));
+            url.Append(string.Format("?q={0}", HttpUtility.UrlEncode(parameter.Q)));
+            url.Append(string.Format("&sort={0}", HttpUtility.UrlEncode(parameter.Sort)));
             // A bool formats as "True" or "False", with a capital letter.
             url.Append(string.Format("&expandSearch={0}", parameter.ExpandSearch));
             url.Append(string.Format("&page={0}", parameter.Page));
             url.Append(string.Format("&perPage={0}", parameter.PerPage));
-            url.Append(string.Format("&filter={0}", parameter.Filter));
-            url.Append(string.Format("&performerFilter={0}", parameter.PerformerFilter)); // performer id
-            url.Append(string.Format("&eventSeriesFilter={0}", parameter.EventSeriesFilter));
-            url.Append(string.Format("&categoryFilter={0}", parameter.CategoryFilter));
-            url.Append(string.Format("&geoFilter={0}", parameter.GeoFilter));
+            url.Append(string.Format("&filter={0}", HttpUtility.UrlEncode(parameter.Filter)));
+            url.Append(string.Format("&performerFilter={0}", HttpUtility.UrlEncode(parameter.PerformerFilter))); // performer id
+            url.Append(string.Format("&eventSeriesFilter={0}", HttpUtility.UrlEncode(parameter.EventSeriesFilter)));
+            url.Append(string.Format("&categoryFilter={0}", HttpUtility.UrlEncode(parameter.CategoryFilter)));
+            url.Append(string.Format("&geoFilter={0}", HttpUtility.UrlEncode(parameter.GeoFilter)));
 
-            // The whole URL is decoded and no values are encoded, so a '&' or '#' in a value
-            // changes how the query is read.
-            return System.Web.HttpUtility.UrlDecode(url.ToString());
+            // Each value is encoded, so a '&', '#', '+' or '%' in it stays part of that value.
+            return url.ToString();
         
         }
     }

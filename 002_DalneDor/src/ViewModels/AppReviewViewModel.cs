@@ -91,7 +91,7 @@ namespace DalneDor.ViewModels
                     break;
                 default:
                     await PopupNavigation.Instance.PopAsync();
-                    break;
+                    return;
 
             }
             await PopupNavigation.Instance.PopAsync();

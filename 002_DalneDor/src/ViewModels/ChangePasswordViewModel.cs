@@ -34,40 +34,47 @@ namespace DalneDor.ViewModels
             if (!IsValidateChangePassword())
             {
                 IsBusy = true;
-                AccountManager accountManager = new AccountManager();
-                ChangePasswordResponse model = new ChangePasswordResponse()
+                try
                 {
-                    OldPassword = this.ChangePassword.OldPassword.Name,
-                    NewPassword = this.ChangePassword.NewPassword.Name,
-                    ConfirmPassword=this.ChangePassword.ConfirmPassword.Name
-                };
-                var response = await accountManager.ChangePasswordAsync(model);
-                if (response.IsValid)
-                {
-                    Settings.Password = this.ChangePassword.NewPassword.Name;
-                    await Application.Current.MainPage.DisplayAlert("Success!", response.ErrorMessage, "Ok");
-
-                    Tokens tokens = new Tokens();
-                    var localToken = tokens.GetDeviceTokens();
-                    string deviceId = DependencyService.Get<IDevice>().GetIdentifier();
-                    var loginCommand = new LoginInfo
+                    AccountManager accountManager = new AccountManager();
+                    ChangePasswordResponse model = new ChangePasswordResponse()
                     {
-                        UserName = Settings.UserName,
-                        Password = Settings.Password,
-                        DeviceID = deviceId,
-                        DeviceToken = localToken.DeviceToken,
-                        Platform = localToken.Platform,
+                        OldPassword = this.ChangePassword.OldPassword.Name,
+                        NewPassword = this.ChangePassword.NewPassword.Name,
+                        ConfirmPassword=this.ChangePassword.ConfirmPassword.Name
                     };
-                    var loginResponse = await accountManager.LoginAsync(loginCommand);
-                    if (loginResponse.IsValid)
+                    var response = await accountManager.ChangePasswordAsync(model);
+                    if (response.IsValid)
                     {
-                        await PopupNavigation.PopAsync();
+                        Settings.Password = this.ChangePassword.NewPassword.Name;
+                        await Application.Current.MainPage.DisplayAlert("Success!", response.ErrorMessage, "Ok");
+
+                        Tokens tokens = new Tokens();
+                        var localToken = tokens.GetDeviceTokens();
+                        string deviceId = DependencyService.Get<IDevice>().GetIdentifier();
+                        var loginCommand = new LoginInfo
+                        {
+                            UserName = Settings.UserName,
+                            Password = Settings.Password,
+                            DeviceID = deviceId,
+                            DeviceToken = localToken.DeviceToken,
+                            Platform = localToken.Platform,
+                        };
+                        var loginResponse = await accountManager.LoginAsync(loginCommand);
+                        if (loginResponse.IsValid)
+                        {
+                            await PopupNavigation.PopAsync();
+                        }
+                        else
+                            await Application.Current.MainPage.DisplayAlert("Alert!", "Go to login again", "Ok");
                     }
                     else
-                        await Application.Current.MainPage.DisplayAlert("Alert!", "Go to login again", "Ok");
+                        await Application.Current.MainPage.DisplayAlert("Alert!", response.ErrorMessage, "Ok");
                 }
-                else
-                    await Application.Current.MainPage.DisplayAlert("Alert!", response.ErrorMessage, "Ok");
+                catch (Exception ex)
+                {
+                    LogManager.Savelog(ex.StackTrace, ex.Message);
+                }
                 IsBusy = false;
             }
            

@@ -15,11 +15,13 @@ namespace DalneDor.ViewModels
         public DiscountTicketsViewModel()
         {
             IsBusy = true;
-            Task.Run(async () =>
+            // On the UI thread, as it sets the bound list; a failed or empty load (null) sets none.
+            Device.BeginInvokeOnMainThread(async () =>
             {
                 DiscountTicketService discountTicketService = new DiscountTicketService();
                 var discountTypeList = await discountTicketService.GetDiscountTypes();
-                DiscountTicketsModels = new ObservableRangeCollection<DiscountTicketsModel>(discountTypeList);
+                if (discountTypeList != null)
+                    DiscountTicketsModels = new ObservableRangeCollection<DiscountTicketsModel>(discountTypeList);
                 IsBusy = false;
             });
         }

@@ -142,6 +142,7 @@ namespace DalneDor.ViewModels
                         catch (Exception ex)
                         {
                             Common.LogManager.Savelog(ex.StackTrace, ex.Message);
+                            ErrorMessage = Common.Utility.TryAfterSomeTime;
                             IsBusy = false;
                         }
 
@@ -158,7 +159,8 @@ namespace DalneDor.ViewModels
                           try
                           {
                               IsBusy = true;
-                              if (Helpers.CryptoEngine.Decrypt(forgotPasswordResponse.OTP).Equals(ForgotPasswordModel.OTP.Name))
+                              // The server checks the code when the password is reset; it never sends it here.
+                              if (!string.IsNullOrEmpty(ForgotPasswordModel.OTP.Name))
                               {
                                   this.IsPasswordChangeStack = true;
                                   this.IsResetPasswordSuccess = IsOTPStack = IsEmailStackOpen = !IsPasswordChangeStack;
@@ -198,7 +200,12 @@ namespace DalneDor.ViewModels
                                 ResetOtpId = this.forgotPasswordResponse.ResetId,
                             });
                             if (!result.IsValid)
+                            {
                                 await Application.Current.MainPage.DisplayAlert("Alert!", result.ErrorMessage, "Ok");
+                                // A wrong code is entered again.
+                                IsOTPStack = true;
+                                IsResetPasswordSuccess = IsPasswordChangeStack = IsEmailStackOpen = !IsOTPStack;
+                            }
                             else
                             {
                                 this.ErrorMessage = "Your password has been reset succesfully. Please go to login page";

@@ -468,8 +468,8 @@ namespace DalneDor.ViewModels
         /// Asks the suggest endpoint for up to 50 performers and 20 venues, and no events or
         /// cities. SearchBY is tagged 2 for performers and 3 for venues, and
         /// SetSuggestedEventParameter depends on those codes. The method is async void, so callers
-        /// cannot await it and a fast typist can get overlapping requests, with the last one to
-        /// finish winning.
+        /// cannot await it and a fast typist can get overlapping requests; only the answer for the
+        /// text still in the box is shown.
         /// </summary>
         async void GetSuggestedEvents(string suggestedText)
         {
@@ -488,15 +488,13 @@ namespace DalneDor.ViewModels
                     };
                     StringBuilder parameterInfo = new StringBuilder();
                     parameterInfo.Append(TicketAppResource.CatalogURL + "suggest?");
-                    parameterInfo.Append(string.Format("q={0}", parameter.q));
+                    parameterInfo.Append(string.Format("q={0}", System.Web.HttpUtility.UrlEncode(parameter.q)));
                     parameterInfo.Append(string.Format("&eventsRequested={0}", parameter.EventsRequested));
                     parameterInfo.Append(string.Format("&performersRequested={0}", parameter.PerformersRequested));
                     parameterInfo.Append(string.Format("&venuesRequested={0}", parameter.VenuesRequested));
                     parameterInfo.Append(string.Format("&citiesRequested={0}", parameter.CitiesRequested));
-                    // The whole URL, typed text included, is URL-decoded before Uri is built, so a
-                    // "+" typed by the user becomes a space.
-                    var decodedValue = System.Web.HttpUtility.UrlDecode(parameterInfo.ToString());
-                    var uri = new Uri(decodedValue);
+                    // The typed text is encoded, so a "+", "&" or "#" in it is sent as typed.
+                    var uri = new Uri(parameterInfo.ToString());
                     HttpResponseMessage response = await client.GetAsync(uri);
                     if (response != null && response.IsSuccessStatusCode && response.Content != null)
                     {
@@ -511,6 +509,10 @@ namespace DalneDor.ViewModels
                             // overrides equality. Each item is a new object, so duplicates are
                             // removed only if such an override exists.
                             var results = ist1.Union(ist2).Distinct();
+                            if (!string.Equals(suggestedText, this.SearchTerm, StringComparison.Ordinal))
+                            {
+                                return;
+                            }
                             AutoSuggestEvent = new ObservableRangeCollection<AutoSuggestion>(results);
                             if (AutoSuggestEvent.Count > 0)
                             {
@@ -846,8 +848,9 @@ namespace DalneDor.ViewModels
         }
         /// <summary>
         /// Clears EventsList, then loads it in up to two passes. Pass one uses the caller's filter.
-        /// If App.NationalEvents is set, pass two overwrites urlParameter.Filter with "state ne
-        /// stateName" and clears GeoFilter, so the caller's object is changed after this returns.
+        /// If App.NationalEvents is set, pass two turns urlParameter.Filter's state clause into
+        /// "state ne stateName" and clears GeoFilter, so the caller's object is changed after this
+        /// returns.
         /// Nothing is fetched unless App.LocalEvents is true.
         /// </summary>
         public async Task SetParameterInfo(UrlParameter urlParameter)
@@ -866,9 +869,12 @@ namespace DalneDor.ViewModels
                     await GetEvents(urlParameter);
                     if (App.NationalEvents)
                     {
-                        // This replaces the whole filter, so any performer, venue, category or
-                        // date clause from the first pass is dropped for the national pass.
-                        urlParameter.Filter = string.Format("stateProvince/text/name ne '{0}'", this.stateName);
+                        // Only the state clause turns to "ne"; a venue, category or date clause
+                        // of the first pass stays. A radius search had no state clause.
+                        var nationalFilter = string.Format("stateProvince/text/name ne '{0}'", this.stateName);
+                        urlParameter.Filter = urlParameter.Filter?.Contains("stateProvince/text/name eq") == true
+                            ? System.Text.RegularExpressions.Regex.Replace(urlParameter.Filter, "stateProvince/text/name eq '[^']*'", nationalFilter)
+                            : string.IsNullOrWhiteSpace(urlParameter.Filter) ? nationalFilter : urlParameter.Filter + " and " + nationalFilter;
                         urlParameter.GeoFilter = string.Empty;
                         await GetEvents(urlParameter);
                     }
@@ -1008,9 +1014,8 @@ namespace DalneDor.ViewModels
             catch (Exception ex)
             {
                 LogManager.Savelog(ex.StackTrace, ex.Message);
-                // GroupEventsList is null until the first successful grouping, so this Clear can
-                // throw from inside the catch.
-                this.GroupEventsList.Clear();
+                // GroupEventsList is null until the first successful grouping.
+                this.GroupEventsList?.Clear();
             }
         }
         

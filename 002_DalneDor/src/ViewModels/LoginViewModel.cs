@@ -98,9 +98,10 @@ namespace DalneDor.ViewModels
                     }
                     catch (Exception ex)
                     {
-                        // Errors are only logged; the user sees no alert, and the code continues
-                        // to clear IsBusy below.
+                        // Errors are logged and the user is told; the code continues to clear
+                        // IsBusy below.
                         LogManager.Savelog(ex.StackTrace, ex.Message);
+                        await Application.Current.MainPage.DisplayAlert("Alert!", Utility.TryAfterSomeTime, "Ok");
                     }
 
                     // Sits outside the try so IsBusy is cleared on success, on a failed response
@@ -272,11 +273,15 @@ namespace DalneDor.ViewModels
                 }
             }
 
-            // An empty password sets the error flag but never clears one left by an earlier call.
+            // An empty password sets the error flag; a password clears one left by an earlier call.
             if (string.IsNullOrEmpty(Login.Password.Name))
             {
                 Login.Password.NotValidMessageError = "Password is required";
                 isValidForm = Login.Password.IsNotValid = true;
+            }
+            else
+            {
+                Login.Password.IsNotValid = false;
             }
 
             return isValidForm;

@@ -88,11 +88,10 @@ namespace DalneDor.ViewModels
                 return new Command(() =>
                 {
 
-                    // A non-empty modal stack is checked, yet PopAsync pops the regular navigation
-                    // stack and is not awaited.
+                    // With a modal page shown, that page is closed; the pop is not awaited.
                     if (Application.Current.MainPage.Navigation.ModalStack.Count > 0)
                     {
-                        Application.Current.MainPage.Navigation.PopAsync();
+                        Application.Current.MainPage.Navigation.PopModalAsync();
                         return;
                     }
                     // With no modal pages, the app root is rebuilt as a fresh MainRootPage without

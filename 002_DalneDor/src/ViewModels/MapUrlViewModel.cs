@@ -400,15 +400,18 @@ namespace DalneDor.ViewModels
                     else
                     {
                         await Application.Current.MainPage.DisplayAlert("Alert!", "No information is added", "Ok");
-                        // An empty body replaces the root with a MainRootPage without a
-                        // NavigationPage wrapper.
-                        Application.Current.MainPage = new MainRootPage();
+                        // An empty body replaces the root with a MainRootPage in a NavigationPage
+                        // without a bar, as elsewhere.
+                        var rootPage = new MainRootPage();
+                        NavigationPage.SetHasNavigationBar(rootPage, false);
+                        Application.Current.MainPage = new NavigationPage(rootPage);
                     }
                 }
             }
             catch (Exception ex)
             {
                 LogManager.Savelog(ex.StackTrace, ex.Message);
+                await Application.Current.MainPage.DisplayAlert("Alert!", Utility.TryAfterSomeTime, "Ok");
             }
         }
     }

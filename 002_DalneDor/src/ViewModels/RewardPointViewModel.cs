@@ -163,7 +163,6 @@ namespace DalneDor.ViewModels
         /// <summary>
         /// async void, called from the constructor, so the constructor finishes before the balance
         /// arrives. Exceptions after the first await are logged here and do not reach the caller.
-        /// IsBusy is reset only at the end, so the early offline return leaves it set.
         /// </summary>
         public async void RedeemPoints()
         {
@@ -173,6 +172,7 @@ namespace DalneDor.ViewModels
                 if (!CrossConnectivity.Current.IsConnected)
                 {
                     await Application.Current.MainPage.DisplayAlert("Alert!", "Check your internet connection", "Ok");
+                    IsBusy = false;
                     return;
                 }
                 // An empty stored user name is treated as signed out, and the server is not
@@ -315,8 +315,7 @@ namespace DalneDor.ViewModels
                 return new Command(async () =>
                 {
                     IsBusy = true;
-                    // A referral code is generated only once and then cached in Settings. A failed
-                    // request returns before IsBusy is cleared.
+                    // A referral code is generated only once and then cached in Settings.
                     if (Settings.RefferalCode == null)
                     {
                         var accountManager = new AccountManager();
@@ -329,6 +328,7 @@ namespace DalneDor.ViewModels
                         else
                         {
                             await Application.Current.MainPage.DisplayAlert("Alert!", "Unable to generate promo code", "Ok");
+                            IsBusy = false;
                             return;
                         }
                     }

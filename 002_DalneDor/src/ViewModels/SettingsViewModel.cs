@@ -45,9 +45,7 @@ namespace DalneDor.ViewModels
             else
             {
                 // GetUserInfo runs on a worker thread, so the UserInfo setter, its
-                // property-changed event and IsBusy = false are raised off the UI thread. IsBusy
-                // is cleared only when UserInfo changes to a different value, so a null result
-                // leaves it set.
+                // property-changed event and IsBusy = false are raised off the UI thread.
                 Task.Run(() =>
                 {
                     GetUserInfo();
@@ -204,6 +202,8 @@ namespace DalneDor.ViewModels
             {
                 LogManager.Savelog(ex.StackTrace, ex.Message);
             }
+            // Also when no user info came back or the call threw, so the screen is not left busy.
+            IsBusy = false;
         }
 
         public async Task UpdateNotificationSettings()
@@ -288,7 +288,7 @@ namespace DalneDor.ViewModels
                 {
                     IsBusy = true;
                     // Same cached-code flow as the reward screen: the code is generated once and
-                    // stored in Settings, and a failure returns with IsBusy still set.
+                    // stored in Settings.
                     if (Settings.RefferalCode == null)
                     {
                         var accountManager = new AccountManager();
@@ -301,6 +301,7 @@ namespace DalneDor.ViewModels
                         else
                         {
                             await Application.Current.MainPage.DisplayAlert("Alert!", "Unable to generate promo code", "Ok");
+                            IsBusy = false;
                             return;
                         }
                     }

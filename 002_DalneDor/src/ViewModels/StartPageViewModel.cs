@@ -359,12 +359,18 @@ namespace DalneDor.ViewModels
         async void GetSuggestedEvents(string suggestedText)
         {
             // Once a result has been picked or searched, AutoSelected stays true in this class, so
-            // later typing gets no suggestions from this method.
+            // later typing gets no suggestions from this method. Only the answer for the text
+            // still in the box is shown.
             if (!AutoSelected)
             {
                 try
                 {
-                    AutoSuggestEvent = await AutoSuggestedText.GetSuggestedEvents(suggestedText);
+                    var suggestions = await AutoSuggestedText.GetSuggestedEvents(suggestedText);
+                    if (!string.Equals(suggestedText, SearchTerm, StringComparison.Ordinal))
+                    {
+                        return;
+                    }
+                    AutoSuggestEvent = suggestions;
 
                     if (AutoSuggestEvent.Count > 0)
                     {
@@ -480,11 +486,12 @@ namespace DalneDor.ViewModels
                     // StateIndex is StateProvinceID minus 1, so a state with ID 1 maps to index 0.
                     statevalue = selectedState.StateProvinceID - 1;
                     // Same rule as in the search command: the detected state searches by radius
-                    // around the device position; any other state filters by the state's long name
-                    // added after the venue filter.
+                    // around the device position, with the venue filter; any other state filters
+                    // by the state's long name added after the venue filter.
                     if (defaultstateName == selectedState.StateProvinceShortDesc)
                     {
                         searchTearms.GeoFilter = string.Format("nearby({0},{1},{2}mi)", addrres.Latitude, addrres.Longitude, 50);
+                        searchTearms.Filter = venueFilter;
                     }
                     else
                     {
@@ -563,7 +570,7 @@ namespace DalneDor.ViewModels
                     App.NationalEvents = true;
                     stateName = selectedState.StateProvinceLongDesc;
                     statevalue = selectedState.StateProvinceID - 1;
-                    searchTearms.Filter = venueFilter + string.Format(" stateProvince/text/name eq '{0}'", selectedState.StateProvinceLongDesc);
+                    searchTearms.Filter = (venueFilter.Length > 0 ? venueFilter + " and" : venueFilter) + string.Format(" stateProvince/text/name eq '{0}'", selectedState.StateProvinceLongDesc);
                 }
                 else
                 {

@@ -28,9 +28,9 @@ namespace DalneDor.Views
         {
             InitializeComponent();
 
-            // Runs off the UI thread so construction does not wait on the notification handling;
-            // failures are only logged.
-            Task.Run(async () =>
+            // Runs on the UI thread once construction is done, as it sets bound values; failures
+            // are only logged.
+            Device.BeginInvokeOnMainThread(async () =>
             {
                 try
                 {

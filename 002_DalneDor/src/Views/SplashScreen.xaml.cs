@@ -19,10 +19,10 @@ namespace DalneDor.Views
             new CreateSQLiteTable();
 
             LoginTokenValidate();
-            // Go runs on a thread-pool thread and is not awaited, so the constructor returns at
-            // once. LoginTokenValidate is async void, so the page switch does not wait for the
-            // re-login to finish.
-            Task.Run(() => Go());
+            // Go runs on the main thread once the constructor has returned, as it builds pages and
+            // sets MainPage. LoginTokenValidate is async void, so the page switch does not wait for
+            // the re-login to finish.
+            Device.BeginInvokeOnMainThread(() => Go());
         }
 
         private async Task Go()

@@ -10,7 +10,8 @@ using DalneDor.Common;
 
 namespace DalneDor.Droid.Depedencies
 {
-    [Service]
+    // Not exported: only Firebase, inside the app, starts it, so another app's extras never reach HandleIntent.
+    [Service(Exported = false)]
     [IntentFilter(new [] { "com.google.firebase.MESSAGING_EVENT" })]
     public class MyFirebaseMessagingService : FirebaseMessagingService
     {
