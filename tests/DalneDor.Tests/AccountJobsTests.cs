@@ -176,7 +176,7 @@ public class AccountJobsTests
         Assert.True(Shows(phone, "Validate OTP"));
         Assert.True(Server.Accounts[email].CheckPassword("secret1"));
 
-        phone.Type("0", code); // the field was emptied, with no placeholder left
+        phone.Type("0", code); // the OTP field, which keeps the wrong code
         Tap(phone, "Validate OTP");
         Tap(phone, "Reset Password");
         Assert.True(Shows(phone, "Label: Your password has been reset succesfully. Please go to login page"));

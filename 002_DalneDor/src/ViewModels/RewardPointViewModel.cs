@@ -231,6 +231,7 @@ namespace DalneDor.ViewModels
                 if (!CrossConnectivity.Current.IsConnected)
                 {
                     await Application.Current.MainPage.DisplayAlert("Alert!", "Check your internet connection", "Ok");
+                    IsBusy = false;
                     return response;
                 }
                 // BtnRedeemPoint holds the balance text set from TotalAmount, so this checks the
