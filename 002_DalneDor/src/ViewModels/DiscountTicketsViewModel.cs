@@ -3,7 +3,6 @@ using DalneDor.Models;
 using DalneDor.Services;
 using DalneDor.Views;
 using System;
-using System.Threading.Tasks;
 using Xamarin.Forms;
 
 namespace DalneDor.ViewModels

@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using DalneDor.ViewModels;
 using Plugin.Connectivity;
-using System.Threading.Tasks;
 using DalneDor.Common;
 
 namespace DalneDor.Views
