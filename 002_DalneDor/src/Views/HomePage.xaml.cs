@@ -18,7 +18,7 @@ namespace DalneDor.Views
             InitializeComponent();
 
             // The header gets its own view model; the rest of the page binds to vm, which is
-            // created by InitializeComponent (HomePage.2).
+            // created by InitializeComponent (HomePage.Layout.cs).
             AppHeader.BindingContext = new MainAppViewModel(true, new Thickness(0, 0, 5, 0));
 
             // The view model cannot reach page controls, so it asks for tab borders, list

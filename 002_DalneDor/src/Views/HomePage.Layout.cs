@@ -357,7 +357,7 @@ namespace DalneDor.Views
             EventList.SetBinding(ListView.SelectedItemProperty, "SelectedEvents");
             EventList.SetBinding(ListView.ItemsSourceProperty, "GroupEventsList");
             EventList.GroupHeaderTemplate = CreateGroupHeaderTemplate();
-            EventList.ItemTemplate = new DataTemplate(LoadDataTemplate);
+            EventList.ItemTemplate = new DataTemplate(LoadEventTemplate);
             eventLayout.Children.Add(EventList);
             listGrid.Children.Add(eventLayout);
 

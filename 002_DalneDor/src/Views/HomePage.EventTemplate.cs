@@ -10,7 +10,7 @@ namespace DalneDor.Views
         /// path, so each row reads WeekDay, Day, LowPrice, Name, VenueName, Time, EventDescriptions
         /// and RemaningTicket from its own item.
         /// </summary>
-        private object LoadDataTemplate()
+        private object LoadEventTemplate()
         {
             var cell = new ViewCell();
             // Each cell gets its own name scope, so "frameDetails" resolves inside this row only
