@@ -137,18 +137,18 @@ namespace DalneDor
         }
         private async void OnAppStart()
         {
-            if (!string.IsNullOrEmpty(EventId) && EventId != null && TypeOfNotification == 2)
+            if (!string.IsNullOrEmpty(EventId) && EventId != null && TypeOfNotification == (int)NotificationType.VenueMap)
             {
                 MapUrlPage mapUrlPage = new MapUrlPage();
                 NavigationPage.SetHasNavigationBar(mapUrlPage, false);
                 var navigationPage = new NavigationPage(mapUrlPage);
                 MainPage = navigationPage;
             }
-            else if (AutoSuggestion != null && TypeOfNotification == 5)
+            else if (AutoSuggestion != null && TypeOfNotification == (int)NotificationType.EventListing)
             {
                 EventListingNavigation.GoToEventListingPage(AutoSuggestion);
             }
-            else if (IsChatFromFreeTicket && TypeOfNotification == 6)
+            else if (IsChatFromFreeTicket && TypeOfNotification == (int)NotificationType.FreeTicket)
             {
                 ZendDeskChat zendDeskChat = new ZendDeskChat();
                 NavigationPage.SetHasNavigationBar(zendDeskChat, false);

@@ -101,12 +101,12 @@ namespace DalneDor.Droid
                         App.AutoSuggestion.Id = Int32.Parse(Id);
                         App.AutoSuggestion.SearchBY = Int32.Parse(SearchType);
                         App.AutoSuggestion.Name = SearchBy;
-                        App.TypeOfNotification = 5;
+                        App.TypeOfNotification = (int)Common.NotificationType.EventListing;
                     }
                     else if(EventId!=null)
                     {
                         App.EventId = EventId;
-                        App.TypeOfNotification = 2;
+                        App.TypeOfNotification = (int)Common.NotificationType.VenueMap;
                         // Clears ticket count and price alert so an event opened by link does not
                         // inherit values from a previous alert.
                         App.NoOfTicket = null;
@@ -258,7 +258,7 @@ namespace DalneDor.Droid
                                     if ((Common.NotificationType)notificationType == Common.NotificationType.EventFavoratie && this.Intent.GetStringExtra("notificationTitle") == "Promo Code")
                                     {
                                         App.Thanks25PromoCode = "THANKS25";
-                                        await push.SavePromoCodeNotificationStatus(1);
+                                        await push.SavePromoCodeNotificationStatus((int)Models.Services.TrackingStatus.NotificationOpened);
                                     }
 
                                     break;
@@ -267,7 +267,7 @@ namespace DalneDor.Droid
                                     App.NotificationPopupModel.NotificationTitle = this.Intent.GetStringExtra("notificationTitle");
                                     App.NotificationPopupModel.NotificationMessage = this.Intent.GetStringExtra("notificationMessage");
                                     App.NotificationPopupModel.NotificationType = (Common.NotificationType)notificationType;
-                                    await push.SaveNotificationTrackingStatus(App.NotificationBunchId, 1);
+                                    await push.SaveNotificationTrackingStatus(App.NotificationBunchId, (int)Models.Services.TrackingStatus.NotificationOpened);
                                     break;
 
                                 case (int)Common.NotificationType.PushAlert:
@@ -286,12 +286,12 @@ namespace DalneDor.Droid
                                             SearchBY = Int32.Parse(searchBY)
                                         };
                                     }
-                                    await push.SaveNotificationTrackingStatus(App.NotificationBunchId, 1);
+                                    await push.SaveNotificationTrackingStatus(App.NotificationBunchId, (int)Models.Services.TrackingStatus.NotificationOpened);
                                     break;
 
                                 case (int)Common.NotificationType.FreeTicketConcierge:
                                     App.IsChatFromFreeTicket = true;
-                                    await push.SaveNotificationTrackingStatus(App.NotificationBunchId, 1);
+                                    await push.SaveNotificationTrackingStatus(App.NotificationBunchId, (int)Models.Services.TrackingStatus.NotificationOpened);
                                     break;
 
                                 case (int)Common.NotificationType.FavoritedEventResultAlert:
@@ -308,7 +308,7 @@ namespace DalneDor.Droid
                                         App.NotificationPopupModel.NotificationTitle = this.Intent.GetStringExtra("notificationTitle");
                                         App.NotificationPopupModel.NotificationMessage = this.Intent.GetStringExtra("notificationMessage");
                                         App.NotificationPopupModel.NotificationType = Common.NotificationType.FavoritedEventResultAlert;
-                                        await push.SaveNotificationTrackingStatus(App.NotificationBunchId, 1);
+                                        await push.SaveNotificationTrackingStatus(App.NotificationBunchId, (int)Models.Services.TrackingStatus.NotificationOpened);
                                     }
                                     break;
 

@@ -121,7 +121,7 @@ namespace DalneDor.Services
                         responseDetail = JsonConvert.DeserializeObject<ResponseMessage>(strData);
                         if (responseDetail.IsValid)
                         {
-                            if (trackingPromo.TrackingStatus == 2)
+                            if (trackingPromo.TrackingStatus == (int)TrackingStatus.NotificationConverted)
                             {
                                 App.Thanks25PromoCode = string.Empty;
                             }
@@ -158,7 +158,7 @@ namespace DalneDor.Services
                         responseDetail = JsonConvert.DeserializeObject<ResponseMessage>(strData);
                         if (responseDetail.IsValid)
                         {
-                            if (trackingOther.TrackingStatus == 2)
+                            if (trackingOther.TrackingStatus == (int)TrackingStatus.NotificationConverted)
                             {
                                 App.NotificationBunchId = 0;
                             }
@@ -694,7 +694,7 @@ namespace DalneDor.Services
 
         public static void ReviewPopupDecision()
         {
-            if (AppReviewSettings.ReviewDecision == 2)
+            if (AppReviewSettings.ReviewDecision == (int)Decision.Remind_Me_Later)
             {
                 AppReviewSettings.IsReviewPopupOpen = true;
             }

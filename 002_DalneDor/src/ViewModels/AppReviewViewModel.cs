@@ -79,15 +79,15 @@ namespace DalneDor.ViewModels
             AppReviewSettings.IsReviewPopupOpen = false;
             switch (Convert.ToInt32(parameter))
             {
-                case 1:
+                case (int)Decision.Review_Don:
                     DependencyService.Get<IAppReview>().OpenAppStore();
-                    AppReviewSettings.ReviewDecision = 1;
+                    AppReviewSettings.ReviewDecision = (int)Decision.Review_Don;
                     break;
-                case 2:
-                    AppReviewSettings.ReviewDecision = 2;
+                case (int)Decision.Remind_Me_Later:
+                    AppReviewSettings.ReviewDecision = (int)Decision.Remind_Me_Later;
                     break;
-                case 3:
-                    AppReviewSettings.ReviewDecision = 3;
+                case (int)Decision.No_Thnks:
+                    AppReviewSettings.ReviewDecision = (int)Decision.No_Thnks;
                     break;
                 default:
                     await PopupNavigation.Instance.PopAsync();

@@ -57,7 +57,7 @@ namespace DalneDor.Droid.Depedencies
                         // Expects "title?body?bunchId". For example, "Sale?20% off?7" gives bunch
                         // id "7". Fewer than three parts throws into the catch below.
                         var val = NotificationvalueData.Split('?');
-                        App.TypeOfNotification = 3;
+                        App.TypeOfNotification = (int)NotificationType.Discount;
                         CreateNotification(val[0], val[1], notificationType: NotificationType.Discount, notificationBunchid: val[2]);
                         return;
                     }
@@ -70,7 +70,7 @@ namespace DalneDor.Droid.Depedencies
                         // Needs at least six '?'-separated parts: title, body, event id, ticket
                         // count, then the bunch id at index 5.
                         var val = NotificationvalueData.Split('?');
-                        App.TypeOfNotification = 2;
+                        App.TypeOfNotification = (int)NotificationType.OneDayNotification;
                         CreateNotification(val[0], val[1], EventID: val[2], noofTicket: val[3], notificationType: NotificationType.OneDayNotification, searchBY: "", notificationBunchid: val[5]);
                         return;
                     }
@@ -83,7 +83,7 @@ namespace DalneDor.Droid.Depedencies
                         // Part order is title, body, event name, id, search key, bunch id. The
                         // event name is index 2 and the id is index 3.
                         var val = NotificationvalueData.Split('?');
-                        App.TypeOfNotification = 5;
+                        App.TypeOfNotification = (int)NotificationType.Chat;
                         CreateNotification(val[0], val[1],notificationType: NotificationType.Chat,id: val[3],searchBY: val[4],eventName: val[2], notificationBunchid: val[5]);
                         return;
                     }
@@ -95,7 +95,7 @@ namespace DalneDor.Droid.Depedencies
                     {
                         // Uses the same three-part layout as NotificationTitle.
                         var val = NotificationvalueData.Split('?');
-                        App.TypeOfNotification = 6;
+                        App.TypeOfNotification = (int)NotificationType.FreeTicket;
                         CreateNotification(val[0], val[1], notificationType: NotificationType.FreeTicket, notificationBunchid: val[2]);
                     }
                 }
