@@ -92,15 +92,15 @@ namespace DalneDor
                     {
                         AccountManager accountManager = new AccountManager();
                         Tokens tokens = new Tokens();
-                        SQLLiteTable.DeviceDetails Iscript = tokens.GetDeviceTokens();
+                        SQLLiteTable.DeviceDetails deviceDetails = tokens.GetDeviceTokens();
                         DependencyService.Get<IDevice>().GetIdentifier();
                         LoginInfo loginInfo = new LoginInfo
                         {
                             UserName = Settings.UserName,
                             Password = Settings.Password,
                             DeviceID = Settings.DeviceId,
-                            DeviceToken = Iscript.DeviceToken,
-                            Platform = Iscript.Platform
+                            DeviceToken = deviceDetails.DeviceToken,
+                            Platform = deviceDetails.Platform
                         };
                         if (Settings.LoginProvider)
                         {

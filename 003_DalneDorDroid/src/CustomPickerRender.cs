@@ -14,7 +14,7 @@ namespace DalneDor.Droid
     public class CustomPickerRender : PickerRenderer
     {
         CustomPicker element;
-        public CustomPickerRender(Android.Content.Context element) : base(element)
+        public CustomPickerRender(Android.Content.Context context) : base(context)
         {
 
         }

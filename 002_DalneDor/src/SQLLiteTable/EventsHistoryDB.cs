@@ -17,7 +17,7 @@ namespace DalneDor.SQLLiteTable
 
         public IEnumerable<ViewEventsHistory> GetRecentlyViewEvents() => sqlconnection.Table<ViewEventsHistory>();
 
-        public bool IsEventViewed(string selectedText) => sqlconnection.Table<ViewEventsHistory>().Where(t => t.SelectedText == selectedText).FirstOrDefault() == null ? true : false;
+        public bool IsEventNotViewed(string selectedText) => sqlconnection.Table<ViewEventsHistory>().Where(t => t.SelectedText == selectedText).FirstOrDefault() == null ? true : false;
 
         public void ClearHistory()
         {

@@ -404,15 +404,15 @@ namespace DalneDor.Services
             using (var httpClient = new System.Net.Http.HttpClient())
             {
                 var result = false;
-                var registrationResponse = new ResponseMessage();
+                var responseMessage = new ResponseMessage();
                 try
                 {
                     string url = this.serviceUrl + "api/Account/UpdateGeoLocation";
                     var Content = new StringContent(JsonConvert.SerializeObject(model), System.Text.Encoding.UTF8, "application/json");
                     var response = await httpClient.PostAsync(url, Content);
                     var strData = await response.Content.ReadAsStringAsync();
-                    registrationResponse = JsonConvert.DeserializeObject<ResponseMessage>(strData);
-                    if (registrationResponse.IsValid == true)
+                    responseMessage = JsonConvert.DeserializeObject<ResponseMessage>(strData);
+                    if (responseMessage.IsValid == true)
                     {
                         result = true;
                     }
@@ -440,15 +440,15 @@ namespace DalneDor.Services
             using (var httpClient = new System.Net.Http.HttpClient())
             {
                 var isSuccess = false;
-                var registrationResponse = new ResponseMessage();
+                var responseMessage = new ResponseMessage();
                 try
                 {
                     string url = this.serviceUrl + "api/SearchHistory/SaveRecentSearchEvents";
                     var Content = new StringContent(JsonConvert.SerializeObject(recentHistory), System.Text.Encoding.UTF8, "application/json");
                     var response = await httpClient.PostAsync(url, Content);
                     var strData = await response.Content.ReadAsStringAsync();
-                    registrationResponse = JsonConvert.DeserializeObject<ResponseMessage>(strData);
-                    if (registrationResponse.IsValid == true)
+                    responseMessage = JsonConvert.DeserializeObject<ResponseMessage>(strData);
+                    if (responseMessage.IsValid == true)
                     {
                         isSuccess = true;
                     }
@@ -511,7 +511,7 @@ namespace DalneDor.Services
             using (var httpClient = new System.Net.Http.HttpClient())
             {
                 var isSuccess = false;
-                var registrationResponse = new ResponseMessage();
+                var responseMessage = new ResponseMessage();
                 try
                 {
                     string dataRequest = string.Format("DeviceId={0}", Settings.DeviceId);
@@ -519,8 +519,8 @@ namespace DalneDor.Services
                     var Content = new StringContent(dataRequest, System.Text.Encoding.UTF8, "application/json");
                     var response = await httpClient.PostAsync(url, Content);
                     var strData = await response.Content.ReadAsStringAsync();
-                    registrationResponse = JsonConvert.DeserializeObject<ResponseMessage>(strData);
-                    if (registrationResponse.IsValid == true)
+                    responseMessage = JsonConvert.DeserializeObject<ResponseMessage>(strData);
+                    if (responseMessage.IsValid == true)
                     {
                         isSuccess = true;
                     }

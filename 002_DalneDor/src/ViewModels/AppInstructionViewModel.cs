@@ -117,13 +117,13 @@ namespace DalneDor.ViewModels
         }
         public async Task<CarouselViewControl> Layout()
         {
-            CarouselViewControl listView = null;
+            CarouselViewControl carouselView = null;
             this.IsLoading = true;
             try
             {
 
                 var collection = await BindImage();
-                listView = new CarouselViewControl
+                carouselView = new CarouselViewControl
                 {
                     ItemsSource = collection,
                     ShowIndicators = true,
@@ -136,7 +136,7 @@ namespace DalneDor.ViewModels
                 LogManager.Savelog(ex.StackTrace, ex.Message);
             }
             this.IsLoading = false;
-            return listView;
+            return carouselView;
         }
     }
 }

@@ -52,7 +52,7 @@ namespace DalneDor.ViewModels
                         Tokens tokens = new Tokens();
                         var localToken = tokens.GetDeviceTokens();
                         string deviceId = DependencyService.Get<IDevice>().GetIdentifier();
-                        var loginCommand = new LoginInfo
+                        var loginInfo = new LoginInfo
                         {
                             UserName = Settings.UserName,
                             Password = Settings.Password,
@@ -60,7 +60,7 @@ namespace DalneDor.ViewModels
                             DeviceToken = localToken.DeviceToken,
                             Platform = localToken.Platform,
                         };
-                        var loginResponse = await accountManager.LoginAsync(loginCommand);
+                        var loginResponse = await accountManager.LoginAsync(loginInfo);
                         if (loginResponse.IsValid)
                         {
                             await PopupNavigation.PopAsync();

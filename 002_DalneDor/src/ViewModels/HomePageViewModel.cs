@@ -503,12 +503,12 @@ namespace DalneDor.ViewModels
                         // venues, the venues line throws and the catch hides the suggestions.
                         if (event_.performers!=null)
                         {
-                            List<AutoSuggestion> ist1 = event_.performers.results.Select(x => new AutoSuggestion { Name = x.name, SearchBY = 2, Id = x.id }).Distinct().ToList();
-                            List<AutoSuggestion> ist2 = event_.venues.results.Select(x => new AutoSuggestion { Name = x.name, SearchBY = 3, Id = x.id }).Distinct().ToList();
+                            List<AutoSuggestion> performers = event_.performers.results.Select(x => new AutoSuggestion { Name = x.name, SearchBY = 2, Id = x.id }).Distinct().ToList();
+                            List<AutoSuggestion> venues = event_.venues.results.Select(x => new AutoSuggestion { Name = x.name, SearchBY = 3, Id = x.id }).Distinct().ToList();
                             // Union and Distinct compare by reference unless AutoSuggestion
                             // overrides equality. Each item is a new object, so duplicates are
                             // removed only if such an override exists.
-                            var results = ist1.Union(ist2).Distinct();
+                            var results = performers.Union(venues).Distinct();
                             if (!string.Equals(suggestedText, this.SearchTerm, StringComparison.Ordinal))
                             {
                                 return;
@@ -580,9 +580,9 @@ namespace DalneDor.ViewModels
             {
                 EventsHistoryDB eventsHistoryDB = new EventsHistoryDB();
                 IsSelected = false;
-                // The history row is written only when IsEventViewed returns true for this name,
+                // The history row is written only when IsEventNotViewed returns true for this name,
                 // and Settings.IsNewSerchedEvent is set in the same branch.
-                if (eventsHistoryDB.IsEventViewed(value.Name))
+                if (eventsHistoryDB.IsEventNotViewed(value.Name))
                 {
                     Settings.IsNewSerchedEvent = true;
                     eventsHistoryDB.AddViewEventsHitsory(new ViewEventsHistory { SelectedText = value.Name, StateName = stateName, SearchBy = value.SearchBY, Id = value.Id });
@@ -591,14 +591,14 @@ namespace DalneDor.ViewModels
                 // number or is above 32767 throws here.
                 paramterInfo = new UrlParameter() { Q = value.Name, PerPage = Convert.ToInt16(TicketAppResource.PerPageEvents), Page = 1, Sort = "date/datetime" };
 
-                string q_value = string.Empty;
+                string venueFilter = string.Empty;
                 if (value.SearchBY == 2)
                 {
                     paramterInfo.PerformerFilter = string.Format("id eq {0}",value.Id);
                 }
                 else if (value.SearchBY == 3)
                 {
-                    q_value = string.Format("venue/id eq {0}",value.Id);
+                    venueFilter = string.Format("venue/id eq {0}",value.Id);
                 }
                 if (this.SelectedState != null)
                 {
@@ -606,15 +606,15 @@ namespace DalneDor.ViewModels
                     App.NationalEvents = true;
                     stateName = this.SelectedState.StateProvinceLongDesc;
                     // For a venue this gives "venue/id eq 7 and stateProvince/text/name eq 'X'".
-                    // For a performer, q_value is empty and the filter starts with a space.
-                    paramterInfo.Filter = (q_value.Length > 0 ? q_value + " and" : q_value) + string.Format(" stateProvince/text/name eq '{0}'", this.SelectedState.StateProvinceLongDesc);
+                    // For a performer, venueFilter is empty and the filter starts with a space.
+                    paramterInfo.Filter = (venueFilter.Length > 0 ? venueFilter + " and" : venueFilter) + string.Format(" stateProvince/text/name eq '{0}'", this.SelectedState.StateProvinceLongDesc);
 
                 }
                 else
                 {
                     App.LocalEvents = true;
                     App.NationalEvents = false;
-                    paramterInfo.Filter = q_value;
+                    paramterInfo.Filter = venueFilter;
                 }
                  await SetParameterInfo(paramterInfo);
                
@@ -798,11 +798,11 @@ namespace DalneDor.ViewModels
         {
             this.recenltyViewEvents = new List<AutoSuggestion>();
             EventsHistoryDB eventsHistoryDB = new EventsHistoryDB();
-            var var_recentlyView = eventsHistoryDB.GetRecentlyViewEvents().OrderByDescending(x => x.HistoryID);
+            var recentlyViewed = eventsHistoryDB.GetRecentlyViewEvents().OrderByDescending(x => x.HistoryID);
            
-            if (var_recentlyView!=null)
+            if (recentlyViewed!=null)
             {
-               this.recenltyViewEvents = var_recentlyView.Select(x => new AutoSuggestion { Name = x.SelectedText, SearchBY = x.SearchBy, Id = x.Id }).ToList();
+               this.recenltyViewEvents = recentlyViewed.Select(x => new AutoSuggestion { Name = x.SelectedText, SearchBY = x.SearchBy, Id = x.Id }).ToList();
             }
             this.AutoSuggestEvent = new ObservableRangeCollection<AutoSuggestion>(this.recenltyViewEvents);
             if (AutoSuggestEvent.Count == 0)
@@ -882,29 +882,29 @@ namespace DalneDor.ViewModels
                     if (EventsList.Count != 0)
                     {
                         NoRecordFoundMessage = string.Empty;
-                        GroupEvents snamelocalEvents = new GroupEvents("Local Events") { };
+                        GroupEvents localEvents = new GroupEvents("Local Events") { };
                         // Events are split by full state name against stateName. With no state
                         // chosen, stateName is null, no event matches, and every result lands
                         // under "National Events".
-                        snamelocalEvents.AddRange(EventsList.Where(obj => obj.StateName == stateName), NotifyCollectionChangedAction.Add);
+                        localEvents.AddRange(EventsList.Where(obj => obj.StateName == stateName), NotifyCollectionChangedAction.Add);
                         GroupEvents nationalevents = new GroupEvents("National Events") { };
                         nationalevents.AddRange(EventsList.Where(obj => obj.StateName != stateName), NotifyCollectionChangedAction.Add);
 
                         // Only non-empty groups are added, so the list holds one or two groups. If
                         // both are empty while EventsList is not, GroupEventsList keeps its old
                         // value.
-                        if (snamelocalEvents.Count > 0 && nationalevents.Count > 0)
+                        if (localEvents.Count > 0 && nationalevents.Count > 0)
                         {
                             ObservableRangeCollection<GroupEvents> events = new ObservableRangeCollection<GroupEvents>();
-                            events.Add(snamelocalEvents);
+                            events.Add(localEvents);
                             events.Add(nationalevents);
                             this.GroupEventsList = events;
 
                         }
-                        else if (snamelocalEvents.Count > 0)
+                        else if (localEvents.Count > 0)
                         {
                             ObservableRangeCollection<GroupEvents> events = new ObservableRangeCollection<GroupEvents>();
-                            events.Add(snamelocalEvents);
+                            events.Add(localEvents);
                             this.GroupEventsList = events;
 
                         }

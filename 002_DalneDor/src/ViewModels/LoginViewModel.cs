@@ -86,10 +86,10 @@ namespace DalneDor.ViewModels
                             // Set before MainRootPage is built, so the new root page sees tab 1 as
                             // the selected icon.
                             App.SelectedIconValue = 1;
-                            MainRootPage isFirstTime = new MainRootPage();
-                            NavigationPage.SetHasNavigationBar(isFirstTime, false);
-                            NavigationPage firstTimeNavigationPage = new NavigationPage(isFirstTime);
-                            Application.Current.MainPage = firstTimeNavigationPage;
+                            MainRootPage mainRootPage = new MainRootPage();
+                            NavigationPage.SetHasNavigationBar(mainRootPage, false);
+                            NavigationPage navigationPage = new NavigationPage(mainRootPage);
+                            Application.Current.MainPage = navigationPage;
                         }
                         else
                         {

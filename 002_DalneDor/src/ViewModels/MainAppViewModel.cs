@@ -96,10 +96,10 @@ namespace DalneDor.ViewModels
                     }
                     // With no modal pages, the app root is rebuilt as a fresh MainRootPage without
                     // a navigation bar, dropping the whole history.
-                    var isfirstTimePage = new MainRootPage();
-                    NavigationPage.SetHasNavigationBar(isfirstTimePage, false);
-                    var firstTimeNavigationPage = new NavigationPage(isfirstTimePage);
-                    Application.Current.MainPage = firstTimeNavigationPage;
+                    var mainRootPage = new MainRootPage();
+                    NavigationPage.SetHasNavigationBar(mainRootPage, false);
+                    var navigationPage = new NavigationPage(mainRootPage);
+                    Application.Current.MainPage = navigationPage;
                 });
             }
         }

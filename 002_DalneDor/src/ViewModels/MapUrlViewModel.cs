@@ -346,10 +346,10 @@ namespace DalneDor.ViewModels
                     // new MainRootPage becomes the app root.
                     if (Application.Current.MainPage.Navigation.NavigationStack.Count == 1)
                     {
-                        var isfirstTimePage = new MainRootPage();
-                        NavigationPage.SetHasNavigationBar(isfirstTimePage, false);
-                        var firstTimeNavigationPage = new NavigationPage(isfirstTimePage);
-                        Application.Current.MainPage = firstTimeNavigationPage;
+                        var mainRootPage = new MainRootPage();
+                        NavigationPage.SetHasNavigationBar(mainRootPage, false);
+                        var navigationPage = new NavigationPage(mainRootPage);
+                        Application.Current.MainPage = navigationPage;
                     }
                     else
                     {
@@ -378,23 +378,23 @@ namespace DalneDor.ViewModels
                 if (result != null && result.IsSuccessStatusCode && result.Content != null)
                 {
                     var dataSouce = await result.Content.ReadAsStringAsync();
-                    Result listItems = Newtonsoft.Json.JsonConvert.DeserializeObject<Result>(dataSouce);
-                    if (listItems != null)
+                    Result eventResult = Newtonsoft.Json.JsonConvert.DeserializeObject<Result>(dataSouce);
+                    if (eventResult != null)
                     {
                         // Every nested part (text, date, venue, city, stateProvince) must be
                         // present; a missing one throws and only gets logged, leaving Event unset.
                         this.Event = new Events
                         {
-                            ID = listItems.id.ToString(),
-                            Name = listItems.text.name,
-                            DisplayDate = listItems.date.datetime,
-                            VenueName = listItems.venue.text.name,
-                            WeekDay = listItems.date.datetime.ToString("ddd"),
-                            Day = listItems.date.datetime.ToString("dd MMM"),
-                            Time = listItems.date.datetime.ToString("h:mm tt"),
-                            EventDescriptions = listItems.city.text.name + ", " + listItems.stateProvince.text.abbr,
-                            City = listItems.city.text.name,
-                            StateProvince = listItems.stateProvince.text.abbr
+                            ID = eventResult.id.ToString(),
+                            Name = eventResult.text.name,
+                            DisplayDate = eventResult.date.datetime,
+                            VenueName = eventResult.venue.text.name,
+                            WeekDay = eventResult.date.datetime.ToString("ddd"),
+                            Day = eventResult.date.datetime.ToString("dd MMM"),
+                            Time = eventResult.date.datetime.ToString("h:mm tt"),
+                            EventDescriptions = eventResult.city.text.name + ", " + eventResult.stateProvince.text.abbr,
+                            City = eventResult.city.text.name,
+                            StateProvince = eventResult.stateProvince.text.abbr
                         };
                     }
                     else

@@ -43,7 +43,7 @@ namespace DalneDor.ViewModels
                     {
 
                         // Each tap starts at page 1 of a date-sorted search for the saved text.
-                        UrlParameter homePageResult = new UrlParameter()
+                        UrlParameter searchTerms = new UrlParameter()
                         {
                             Q = item.SelectedText,
                             PerPage = Convert.ToInt32(TicketAppResource.PerPageEvents),
@@ -52,16 +52,16 @@ namespace DalneDor.ViewModels
 
                         };
 
-                        string eventType = string.Empty;
+                        string venueFilter = string.Empty;
                         // SearchBy 2 filters by performer id and 3 by venue id; any other value
                         // adds only the text query.
                         if (item.SearchBy == 2)
                         {
-                            homePageResult.PerformerFilter = string.Format("id eq {0}", item.Id);
+                            searchTerms.PerformerFilter = string.Format("id eq {0}", item.Id);
                         }
                         if (item.SearchBy == 3)
                         {
-                            eventType = string.Format("venue/id eq {0}", item.Id);
+                            venueFilter = string.Format("venue/id eq {0}", item.Id);
                         }
 
                         // No state name means local-only results; with a state, the state clause
@@ -70,13 +70,13 @@ namespace DalneDor.ViewModels
                         {
                             App.LocalEvents = true;
                             App.NationalEvents = false;
-                            homePageResult.Filter = eventType;
+                            searchTerms.Filter = venueFilter;
                         }
                         else
                         {
                             App.LocalEvents = true;
                             App.NationalEvents = true;
-                            homePageResult.Filter = (eventType.Length > 0 ? eventType + " and" : eventType) + string.Format(" stateProvince/text/name eq '{0}'", item.StateName);
+                            searchTerms.Filter = (venueFilter.Length > 0 ? venueFilter + " and" : venueFilter) + string.Format(" stateProvince/text/name eq '{0}'", item.StateName);
                         }
                         var homeInfoModel = new HomeInfo
                         {
@@ -89,7 +89,7 @@ namespace DalneDor.ViewModels
                         };
 
                         // Navigation is started without awaiting inside the tap handler.
-                        _ = Application.Current.MainPage.Navigation.PushAsync(new Views.HomePage(homePageResult, homeInfoModel));
+                        _ = Application.Current.MainPage.Navigation.PushAsync(new Views.HomePage(searchTerms, homeInfoModel));
                     };
                     stackLayout_button.GestureRecognizers.Add(tap);
                     // The handler reads item from the closure, so this CommandParameter is not

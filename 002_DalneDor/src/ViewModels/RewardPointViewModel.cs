@@ -294,13 +294,13 @@ namespace DalneDor.ViewModels
             posApiAmount = posApiAmount / 250;
             for (int i = 1; i <= posApiAmount; i++)
             {
-                RewardPoint redeemDetail = new RewardPoint();
+                RewardPoint rewardPoint = new RewardPoint();
                 // RewardPointList and RewardPoints are filled in the same order with the same
                 // label, so an index into one matches the other. SelectedPoint relies on this when
                 // it indexes RewardPointList in SaveRedeemDetail.
-                redeemDetail.Text = (i*250).ToString() + " (Get $" + (10 * i).ToString() + " Coupon Code)";
-                redeemDetail.Value = (i*250);
-                RewardPointList.Add(redeemDetail);
+                rewardPoint.Text = (i*250).ToString() + " (Get $" + (10 * i).ToString() + " Coupon Code)";
+                rewardPoint.Value = (i*250);
+                RewardPointList.Add(rewardPoint);
                 RewardPoints.Add((i * 250).ToString() + " (Get $" + (10 * i).ToString() + " Coupon Code)");
             }
             // With fewer than 250 points both lists stay empty, and SelectedRewardPoint keeps

@@ -422,10 +422,10 @@ namespace DalneDor.ViewModels
                         try
                         {
                             var eventsHistoryDb = new EventsHistoryDB();
-                            // A history entry is written only when IsEventViewed returns true for
+                            // A history entry is written only when IsEventNotViewed returns true for
                             // the name, and the write runs in the background alongside the
                             // navigation below.
-                            if (eventsHistoryDb.IsEventViewed(value.Name))
+                            if (eventsHistoryDb.IsEventNotViewed(value.Name))
                             {
                                 Settings.IsNewSerchedEvent = true;
                                 var viewEventsHistory = new ViewEventsHistory

@@ -11,15 +11,15 @@ namespace DalneDor.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MapUrlPage : ContentPage
     {
-        Events gi;
+        Events currentEvent;
         public Events Event
         {
-            get => gi;
+            get => currentEvent;
             set
             {
                 // Skips the change notification when the same event is assigned again.
-                if (Equals(gi, value)) return;
-                gi = value;
+                if (Equals(currentEvent, value)) return;
+                currentEvent = value;
                 OnPropertyChanged(nameof(Event));
             }
         }

@@ -15,9 +15,9 @@ namespace DalneDor.Views
         protected override async void OnAppearing()
         {
             // Empty the frame first so old slides never show while new ones load.
-            crwslLayout.Content = null;
+            carouselLayout.Content = null;
             // vm is the BindingContext declared in XAML.
-            crwslLayout.Content = await vm.Layout();
+            carouselLayout.Content = await vm.Layout();
             base.OnAppearing();
         }
     }

@@ -28,14 +28,14 @@ namespace DalneDor.Views
         private async Task Go()
         {
             //Main
-            MainRootPage newIntroductory = new MainRootPage();
+            MainRootPage mainRootPage = new MainRootPage();
 
             //Create navigation page here.
-            NavigationPage.SetHasNavigationBar(newIntroductory, false);
+            NavigationPage.SetHasNavigationBar(mainRootPage, false);
 
             // The NavigationPage lets later pages be pushed, while its bar stays hidden on this
             // root page.
-            NavigationPage navigationPage = new NavigationPage(newIntroductory);
+            NavigationPage navigationPage = new NavigationPage(mainRootPage);
 
             //Set the root page into your MainPage
             Xamarin.Forms.Application.Current.MainPage = navigationPage;

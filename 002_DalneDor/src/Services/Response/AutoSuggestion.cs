@@ -15,14 +15,14 @@ namespace DalneDor.Services.Response
         /// </summary>
         public override bool Equals(object obj)
         {
-            AutoSuggestion user = obj as AutoSuggestion;
-            if (user == null)
+            AutoSuggestion other = obj as AutoSuggestion;
+            if (other == null)
             {
                 return false;
             }
 
             // Throws when this suggestion's Name is null.
-            return Name.Equals(user.Name);
+            return Name.Equals(other.Name);
         }
 
         public override int GetHashCode()
