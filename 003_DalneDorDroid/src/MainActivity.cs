@@ -222,13 +222,12 @@ namespace DalneDor.Droid
                 if (!string.IsNullOrEmpty(this.Intent.Action) && this.Intent.Action.Equals("LocalNotifierIntent"))
                 {
                     App.IsLocalNotification = true;
-                    Models.NotificationPopupModel notification = new Models.NotificationPopupModel()
+                    App.NotificationPopupModel = new Models.NotificationPopupModel()
                     {
                         NotificationTitle = "Best Price Guarantee",
                         NotificationMessage = "Questions about our best price guarantee?  Call us at 555-010-0100",
                         NotificationType = Common.NotificationType.LocalNotification
                     };
-                    App.NotificationPopupModel = notification;
                     return;
                 }
                 else

@@ -119,12 +119,11 @@ namespace DalneDor.ViewModels
                         {
                             IsBusy = true;
                             AccountManager accountManager = new AccountManager();
-                            var response = await accountManager.ForgotPassword(new ForgotPasswordService
+                            this.forgotPasswordResponse = await accountManager.ForgotPassword(new ForgotPasswordService
                             {
                                 Email = ForgotPasswordModel.EmailId.Name,
                                 DeviceId = Helpers.Settings.DeviceId
                             });
-                            this.forgotPasswordResponse = response;
                             if (forgotPasswordResponse != null)
                             {
                                 IsBusy = false;

@@ -28,8 +28,6 @@ namespace DalneDor.Views
         {
             base.OnCurrentPageChanged();
 
-            var CurrentPage = base.CurrentPage;
-
             if (Device.RuntimePlatform == Device.iOS)
             {
                 // Matches the Title set in the XAML, so renaming that tab silently stops the
@@ -37,8 +35,7 @@ namespace DalneDor.Views
                 if(base.CurrentPage.Title == "Start")
                 {
                     // Passed as is, even when null.
-                    var iris = base.CurrentPage.BindingContext;
-                    DependencyService.Get<IGeoLocation>().SetLocation(iris);
+                    DependencyService.Get<IGeoLocation>().SetLocation(base.CurrentPage.BindingContext);
                 }
                
             }

@@ -34,13 +34,11 @@ namespace DalneDor.Views
                 try
                 {
                     await vm.OnPushNotificationReceived();
-                    string mapUrl = "";
                     if (App.EventId != null)
                     {
                         // The alert's ticket count (two when it has none) and the signed-in
                         // user's email, as in the other constructor.
-                        mapUrl = $"{TicketAppResource.MapUrlPath}/{vm.Event.ID}/{App.NoOfTicket ?? "2"}?deviceId={Helpers.Settings.DeviceId}&emailId={Helpers.Settings.UserName}&showBubbleonMap={Helpers.Settings.IsShowBubbleOnMap}&notificationId={App.NotificationBunchId}&promoCode={App.Thanks25PromoCode}";
-                        vm.MapUrl = mapUrl;
+                        vm.MapUrl = $"{TicketAppResource.MapUrlPath}/{vm.Event.ID}/{App.NoOfTicket ?? "2"}?deviceId={Helpers.Settings.DeviceId}&emailId={Helpers.Settings.UserName}&showBubbleonMap={Helpers.Settings.IsShowBubbleOnMap}&notificationId={App.NotificationBunchId}&promoCode={App.Thanks25PromoCode}";
                     }
                 }
                 catch (Exception ex)

@@ -58,8 +58,7 @@ namespace DalneDor.Views
                         AccountManager accountManager = new AccountManager();
                         Tokens objTokens = new Tokens();
                         var deviceDetails = objTokens.GetDeviceTokens();
-                        var devices = DependencyService.Get<IDevice>();
-                        devices.GetIdentifier();
+                        DependencyService.Get<IDevice>().GetIdentifier();
 
                         LoginInfo login = new LoginInfo();
                         login.UserName = Settings.UserName;

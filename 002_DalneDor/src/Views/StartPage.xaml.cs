@@ -6,7 +6,6 @@ using DalneDor.Controles;
 using DalneDor.CustomView;
 using DalneDor.ViewModels;
 using DalneDor.Helpers;
-using DalneDor.Models;
 namespace DalneDor.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
@@ -56,9 +55,7 @@ namespace DalneDor.Views
 
             if (Helper.SelectedState != null)
             {
-                // The stored state is expected to be a States; any other type yields null here and
-                // throws.
-                var stateId = (Helper.SelectedState as States).StateProvinceID;
+                var stateId = Helper.SelectedState.StateProvinceID;
                 var SelectedItemFromDataSource = viewModel.StateList.Where(state => state.StateProvinceID == stateId).FirstOrDefault();
                 // If the state is not in StateList, this returns -1 and the picker is left with no
                 // selection.
