@@ -1,5 +1,5 @@
 // Stands in for Mono.Android's Android.OS, Android.Net, Android.Provider, Android.Media and Android.Webkit
-// pieces 003 calls: bundles, the SDK level, URIs, the device id and the default ringtone.
+// pieces DalneDor.Droid calls: bundles, the SDK level, URIs, the device id and the default ringtone.
 using System.Collections.Generic;
 using Android.Content;
 

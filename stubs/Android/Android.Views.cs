@@ -1,5 +1,5 @@
 // Stands in for Mono.Android's Android.Views, Android.Widget, Android.Graphics and Android.Graphics.Drawables
-// pieces 003's renderers touch: native views with background, gravity and hint colour, and simple drawables.
+// pieces DalneDor.Droid's renderers touch: native views with background, gravity and hint colour, and simple drawables.
 using Android.Content;
 using Android.Content.Res;
 using Android.Graphics;

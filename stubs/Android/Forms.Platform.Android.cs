@@ -1,6 +1,6 @@
 // Stands in for Xamarin.Forms' Android platform (Xamarin.Forms.Platform.Android.dll): Forms.Init, ExportRenderer,
 // FormsAppCompatActivity (loads the app, app links, start/resume/sleep in the platform's order) and the renderer
-// bases 003 derives from (views and pages). The screen itself is kept by Android.Host.FormsPlatform.
+// bases DalneDor.Droid derives from (views and pages). The screen itself is kept by Android.Host.FormsPlatform.
 using System;
 using Android.Host;
 using Xamarin.Forms.Platform.Android;

@@ -1,5 +1,5 @@
 // Stands in for the Java side of Xamarin.Android (Mono.Android: Java.Lang, Java.IO, Java.Net): the base object
-// of every Android type and the Java exceptions 003 catches.
+// of every Android type and the Java exceptions DalneDor.Droid catches.
 namespace Java.Lang
 {
     public class Object

@@ -1,5 +1,5 @@
 // Stand-in for Firebase Cloud Messaging's legacy HTTP endpoints (instance-id topic relations, device info, /fcm/send)
-// as 001's FCMClient calls them. Keeps its own token -> topics state and records each delivered message per token.
+// as FirebaseCloudMessaging's FCMClient calls them. Keeps its own token -> topics state and records each delivered message per token.
 using System.Text.Json;
 using System.Text.Json.Nodes;
 
